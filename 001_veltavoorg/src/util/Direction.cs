@@ -1,0 +1,7 @@
+namespace _veltavo.org.util
+{
+	/// <summary>
+	/// Direction for a Arrow
+	/// </summary>
+	public enum Direction {UP=1, DOWN=-1};
+}

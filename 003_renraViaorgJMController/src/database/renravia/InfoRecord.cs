@@ -1,0 +1,3 @@
+namespace renraVia.org.JMController.database.renravia
+{
+}
