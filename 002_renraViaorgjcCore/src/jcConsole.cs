@@ -429,8 +429,8 @@ namespace renraVia.org.jcCore {
         /// and resumes the session that learnAI suspended.
         /// </summary>
         private void _trainProcessor_OnHasFinished(FinishType type) {
-            if( type != FinishType.TRAINING_COMPLETED ) return;
             try{
+				if( type != FinishType.TRAINING_COMPLETED ) return;
 				_stm.Reset();
 				_stm.MakeTrainingSnapShot();
                 if( this.Properties.AsBool( UserProperties.TRAINOPT_SYNCOUTLOOK) ){

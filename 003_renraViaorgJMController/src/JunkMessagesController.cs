@@ -59,7 +59,7 @@ namespace renraVia.org.JMController
 
 		private void connection_OnConnectionStateChanged(JCConnectionState state)
 		{
-			if (state == JCConnectionState.OPEN)
+			if (state == JCConnectionState.OK)
 			{
 				updateFeatureState();
 			}
@@ -557,7 +557,7 @@ namespace renraVia.org.JMController
 
 			foreach (classifyer acl in classifyers.GetListOrderedClassifyers())
 			{
-				if (TokenClassifyerType.TOKEN.Equals(acl.Type))
+				if (TokenType.Word.Equals(acl.Type))
 				{
 					if (acl.Part.Equals(messagePart.BODY))
 					{
@@ -680,7 +680,7 @@ namespace renraVia.org.JMController
 			// A message already trained as Good is left alone; a Bad one is forgotten first and
 			// then learned as Good.
 			mood messageTrainedAs = _connection.Database.IsMessageKnown(aMessage.Message);
-			if (mood.Idle == messageTrainedAs)
+			if (mood.Idle == messageTrainedAs || mood.Unknown == messageTrainedAs)
 			{
 				this.learn(aMessage, mood.Good, false);
 			}
@@ -698,7 +698,7 @@ namespace renraVia.org.JMController
 			// The mirror case: a message known as Good is forgotten, then learned as Bad, and a
 			// message already trained as Bad is left alone.
 			mood messageTrainedAs = _connection.Database.IsMessageKnown(aMessage.Message);
-			if (mood.Idle == messageTrainedAs)
+			if (mood.Idle == messageTrainedAs || mood.Unknown == messageTrainedAs)
 			{
 				this.learn(aMessage, mood.Bad, false);
 			}

@@ -25,7 +25,12 @@ namespace renraVia.org.JMController
         /// Placeholder for "no value"; it sits after the real states so the numbering above stays
         /// unchanged.
         /// </summary>
-        NULL
+        NULL,
+        GOOD = Good, HAM = Good, CERTAIN_GOOD = Good, Normal = Good,
+        PROBABLY_GOOD = PossibleGood, POSSIBLE_HAM = PossibleGood, PRESUMABLY_GOOD = PossibleGood,
+        UNCERTAIN = Uncertain, UNCERTAIN_NEUTRAL = Uncertain, UNSURE = Uncertain,
+        POSSIBLE_SPAM = PossibleJunk, PROBABLY_SPAM = PossibleJunk,
+        JUNK = Junk, SPAM = Junk, CERTAIN_SPAM = Junk
 	}
     /// <summary>
     /// RÃ¼ckgabewert von nutzerfragen
@@ -59,6 +64,7 @@ namespace renraVia.org.JMController
         /// message werden sowohl mittels BNR als auch nach dem klassicshen
         /// Verfahren klassifyiert.
         /// </summary>
-        FULL
+        FULL,
+        HIGH = FULL, Check = FULL, Normal = PARSEONLY, ALLMESSAGES = PARSEONLY
 	}
 }

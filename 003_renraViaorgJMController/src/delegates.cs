@@ -44,7 +44,8 @@ namespace renraVia.org.JMController
             ///mist. Wir schafüen es nur durch harte arbeit
             Bad,
             ///es gibt nichts zu tun
-            Idle 
+            Idle,
+            GOOD = Good, Normal = Good, JUNK = Bad, Junk = Bad
         }
 
         /// <summary>
@@ -114,7 +115,8 @@ namespace blockList
 			/// <summary>
 			/// This option switches out BlockList Funtions
 			/// </summary>
-			none
+			none,
+			BLOCK = blackList, CONTACT = whiteList
 		}
 }
 	#endregion

@@ -15,7 +15,7 @@ namespace _veltavo.org.messaging.Providers.Outlook
              this.myEvent = theEvent;
               }
 				
-		  private void trigger(CommandBarButton Ctrl, ref bool CancelDefault)
+		  public void Handler(CommandBarButton Ctrl, ref bool CancelDefault)
         {
 				// Handlers are told apart by caption alone, so two buttons with the same caption
 				// reach the same logic.

@@ -27,6 +27,20 @@ namespace _veltavo.org.messaging.Providers.Outlook
         /// </summary>
         private IDictionary _activationTable;
 
+        public OutlookExplorer(Explorer explorer, IFolderManager settings)
+        {
+            _explorer = explorer;
+            _settings = settings;
+            _buttons = new ArrayList();
+            _activationTable = new Hashtable();
+            _explorer.BeforeFolderSwitch += _explorer_BeforeFolderSwitch;
+            _explorer.FolderSwitch += _explorer_FolderSwitch;
+            _explorer.BeforeItemCopy += _explorer_BeforeItemCopy;
+            _explorer.BeforeItemCut += _explorer_BeforeItemCut;
+            _explorer.BeforeItemPaste += _explorer_BeforeItemPaste;
+            _explorer.BeforeMove += _explorer_BeforeMove;
+        }
+
 
         private void registerButton(CommandBarButton button, string ActivationFolderList)
         {

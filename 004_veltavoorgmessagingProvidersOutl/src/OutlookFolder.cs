@@ -37,6 +37,12 @@ namespace _veltavo.org.messaging.Providers.Outlook
 
         static Logger  logInbox = new Logger("OutlookFolder.Logger", Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData)+"\\veltavo.org\\");
         public static DateTime NO_DATE = new DateTime(0);
+
+        public OutlookFolder(MAPIFolder folder, ExtraFolderInfoRecord folderInfo) : base(folder.Name, folder.FullFolderPath)
+        {
+            _folder = folder;
+            _folderInfo = folderInfo;
+        }
         public static string getFullFolderPath(Microsoft.Office.Interop.Outlook.MAPIFolder folder)
         {
             return folder.FullFolderPath;

@@ -255,7 +255,7 @@ namespace _veltavo.org.messaging.Providers.Outlook
         {
             set
             {
-			_mailItem.FlagStatus = value;
+			_mailItem.FlagStatus = (OlFlagStatus)value;
 			// A red flag clears categories with an empty string; any other value removes flag,
 			// request and categories.
 			if (value ==  FlagStatus.flagRed )
@@ -277,7 +277,7 @@ namespace _veltavo.org.messaging.Providers.Outlook
 			}
             get
             {
-                return _mailItem.FlagStatus;
+                return (FlagStatus)_mailItem.FlagStatus;
             }
         }
     }

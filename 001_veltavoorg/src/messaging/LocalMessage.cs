@@ -1,7 +1,5 @@
 using System;
-using _veltavo.org.comm;
 using _veltavo.org.messaging.Forms;
-using _veltavo.org.Database.Repositories;
 using _veltavo.org.util;
 
 namespace _veltavo.org.messaging

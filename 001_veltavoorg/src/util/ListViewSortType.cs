@@ -7,6 +7,6 @@ namespace _veltavo.org.util
     /// <summary>
     /// An enumeration representing the sorting type performed by the ListViewSorter
     /// </summary>
-    public enum ListViewSortType { Text = 0, TextCaseInsensitive = 1, Date, Int32, Int64, DoubleSort, Unsorted }
+    public enum ListViewSortType { Text = 0, TextCaseInsensitive = 1, Date, Int32, Int64, DoubleSort, Unsorted, STRING = Text, DATETIME = Date }
     #endregion
 }

@@ -11,7 +11,6 @@ using System.Reflection;
 
 using _veltavo.org.appInfo;
 using _veltavo.org.util;
-using _veltavo.org.win;
 using _veltavo.org.messaging;
 
 using renraVia.org.jcCore.update;
@@ -174,6 +173,7 @@ namespace renraVia.org.jcCore.factory
             // The analyzer is chosen by the algorithm name stored in the user settings, which is
             // why SettingManager is built first.
             JunkMessagesController jmController = new JunkMessagesController( connection, analyze);
+            jmController.loadFeatures(ApplicationData["FEATURES_DB"]); jmController.loadFeatures(ApplicationData["FEATURES_DB_EXTENSION"]);
 
 		    // create the messageProcessors
             CommandProcessor	imanager	  = new CommandProcessor(settMan,jmController);

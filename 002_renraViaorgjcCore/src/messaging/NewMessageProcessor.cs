@@ -125,7 +125,7 @@ namespace renraVia.org.jcCore.messaging {
 			Message item = (Message) obj;
 			if(item!=null){
 				string currentWorker = this.workQueue.Name; 
-				string status = this.workQueue.Status; 
+				string status = this.workQueue.Status.ToString(); 
 				try {
 					ClassifiedMessage newMessage = _cmd.ClassifyMessage(item);
 					// Order matters: the message is placed in its folder before training, and

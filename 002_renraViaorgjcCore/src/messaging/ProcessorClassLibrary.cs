@@ -47,7 +47,7 @@ namespace renraVia.org.jcCore.messaging
     {
         Normal,
         Finishing,
-        Aborted
+        Aborted, TRAINING_COMPLETED, FOR_FINISH
     }
 
     /// <summary>

@@ -7,10 +7,8 @@
  * with process.
  */
 using System;
-using _veltavo.org.images;
 using _veltavo.org.util;
 using renraVia.org.JMController;
-using renraVia.org.jcCore.collection;
 using renraVia.org.JMController.database;
 
 namespace renraVia.org.jcCore.messaging
@@ -19,12 +17,8 @@ namespace renraVia.org.jcCore.messaging
     using System.Runtime.CompilerServices;
     using System.Threading;
     using _veltavo.org.messaging;
-    using _veltavo.org.gui;
-    using _veltavo.org.messageProcessing;
     using System.Windows.Forms;
 
-    using _veltavo.org.progress;
-    using sort;
 
     public class TrainingProcessor : AbstractListProcessor
     {
@@ -167,7 +161,7 @@ namespace renraVia.org.jcCore.messaging
         {
             int i = 0;
             int max = f.Count;
-            foreach (Message m in f)
+            foreach (_veltavo.org.messaging.Message m in f)
             {
                 if (hasCanceleled())
                     break;

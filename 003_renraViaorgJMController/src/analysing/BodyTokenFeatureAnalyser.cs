@@ -30,7 +30,7 @@ namespace renraVia.org.JMController.analysing
 
 			foreach (classifyer cl in tokens)
 			{
-				if (cl.Level == TokenLevel.SingleToken && cl.Type == TokenType.Normal)
+				if (cl.Level == TokenLevel.SingleToken && cl.Type == TokenType.Word)
 				{
 					String val = cl.Name;
 					

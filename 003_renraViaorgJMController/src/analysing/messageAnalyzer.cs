@@ -1,11 +1,9 @@
 using System;
 using System.Collections;
 using _veltavo.org.database.model;
-using _veltavo.org.database;
 using _veltavo.org.messaging;
 using _veltavo.org.util;
 using renraVia.org.JMController.classifying;
-using renraVia.org.JMController.push.condition;
 using renraVia.org.JMController.database;
 
 namespace renraVia.org.JMController.analysing
@@ -93,7 +91,7 @@ namespace renraVia.org.JMController.analysing
 					foreach(classifyer cf in parsedTokens)
 					{
 						if(cf.Level == renraVia.org.JMController.classifying.TokenLevel.SingleToken 
-							&& cf.Type == classifyerType.Token)
+							&& cf.Type == TokenType.Word)
 						{
 							if(lastTokenName != null)
 							{

@@ -22,7 +22,7 @@ namespace renraVia.org.JMController.classifying
 		[NonSerialized]
 		private int _id;
 		private bool _dubbed = false;
-		private TokenType _type = TokenType.Normal; // default
+		private TokenType _type = TokenType.Word; // default
 		private TokenLevel _level = TokenLevel.SingleToken; // default
 		private messagePart _messagePart;
 		private BNRToken _BNR = null;

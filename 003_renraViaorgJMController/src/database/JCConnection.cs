@@ -187,7 +187,9 @@ namespace renraVia.org.JMController.database
 					throw new Exception("Not possible");
 				}				
 			}
-			return false;	
+			if(OnConnectionStateChanged!=null)
+				OnConnectionStateChanged(this.State);
+			return true;
 		}
 
         public bool IsDatabaseValid

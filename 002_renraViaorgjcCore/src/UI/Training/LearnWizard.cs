@@ -12,7 +12,6 @@ using _veltavo.org.util;
 using renraVia.org.jcCore.messaging;
 using renraVia.org.jcCore.settings;
 
-using renraVia.org.jcCore.support;
 
 
 

@@ -385,6 +385,7 @@ namespace renraVia.org.JMController.database.renravia
         /// </summary>
         protected internal override void close()
         {
+            this.indexCache.Clear();
             if (this.storage != null)
             {
                 if (this.storage.IsOpened())

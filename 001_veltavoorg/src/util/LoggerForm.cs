@@ -1,0 +1,70 @@
+/*
+ * The window of log lines that Logger shows. Log may be called from any thread: it hands the line
+ * to the thread that owns the window. Once the window is closed, further lines are dropped.
+ */
+using System;
+using System.Windows.Forms;
+
+namespace _veltavo.org.util
+{
+	public class LoggerForm : Form
+	{
+		private ListBox lbLines;
+
+		public LoggerForm()
+		{
+			lbLines = new ListBox();
+			lbLines.Dock = DockStyle.Fill;
+			lbLines.IntegralHeight = false;
+			lbLines.HorizontalScrollbar = true;
+			this.Controls.Add(lbLines);
+			this.ClientSize = new System.Drawing.Size(600, 300);
+			this.Text = "Logger";
+		}
+
+		public void Log(string time, string text)
+		{
+			if(IsDisposed)
+			{
+				return;
+			}
+			try
+			{
+				if(InvokeRequired)
+				{
+					BeginInvoke(new AddLineHandler(addLine), new object[] { time, text });
+				}
+				else
+				{
+					addLine(time, text);
+				}
+			}
+			catch(InvalidOperationException)
+			{
+				// The window was closed meanwhile.
+			}
+		}
+
+		private delegate void AddLineHandler(string time, string text);
+
+		/// <summary>
+		/// One list entry per line of the text; the first carries the time.
+		/// </summary>
+		private void addLine(string time, string text)
+		{
+			if(IsDisposed)
+			{
+				return;
+			}
+			string[] lines = text.Replace("\r\n", "\n").Split('\n');
+			lbLines.BeginUpdate();
+			lbLines.Items.Add("[" + time + "] " + lines[0]);
+			for(int i = 1; i < lines.Length; i++)
+			{
+				lbLines.Items.Add("    " + lines[i]);
+			}
+			lbLines.EndUpdate();
+			lbLines.TopIndex = lbLines.Items.Count - 1;
+		}
+	}
+}

@@ -1,0 +1,190 @@
+using System;
+using System.IO;
+using System.Linq;
+using _veltavo.org.messaging;
+using renraVia.org.JMController;
+using renraVia.org.JMController.blockList;
+using renraVia.org.JMController.classifying;
+using renraVia.org.JMController.compute;
+using renraVia.org.JMController.database;
+using Xunit;
+
+namespace Tests
+{
+    // The classifier engine as jcFactory and jcConsole join it: a JCConnection on a RENRAVIA token file,
+    // a JunkMessagesController on it, and messages trained as TrainingProcessor does.
+    public class EngineTests : IDisposable
+    {
+        readonly string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+        JCConnection connection;
+
+        static readonly string[][] Good = {
+            new[] { "Meeting agenda for Monday", "Hi team, the project meeting moves to Monday at ten. Please bring the quarterly report and the budget figures." },
+            new[] { "Re: project report", "Thanks for the report draft, I added comments on the budget section and the schedule for the team." },
+            new[] { "Lunch on Friday", "Shall we meet for lunch on Friday after the team meeting? The project review can wait until Monday." } };
+        static readonly string[][] Junk = {
+            new[] { "Cheap pills online", "Buy cheap pills online now, best prices, no prescription, order today and save money" },
+            new[] { "You won the casino jackpot", "Claim your casino bonus now, win money fast, order your chips today" },
+            new[] { "Best prices on watches", "Order replica watches now at cheap prices, free shipping, buy today and save money" } };
+
+        static Message Mail(string from, string subject, string body)
+        {
+            return new LocalMessage("From: " + from + "\r\nTo: me@example.org\r\nSubject: " + subject + "\r\n", subject, body, null);
+        }
+        static Message JunkLike(string from = "offers@shop.example") { return Mail(from, "Cheap casino offer", "Buy now and win money, cheap prices today, order now and save"); }
+        static Message GoodLike(string from = "colleague@example.org") { return Mail(from, "Project meeting", "The team meeting about the project report is on Monday, please bring the budget."); }
+
+        JunkMessagesController Open()
+        {
+            connection = new JCConnection();
+            var jmc = new JunkMessagesController(connection, RobinsonComputer.NAME);
+            jmc.UseDoubleTokens = true;
+            jmc.UseTokenDegenerator = true;
+            Assert.True(connection.open(new ConnectionInfo("RENRAVIA", Path.Combine(dir, "token.storage")), false, false));
+            return jmc;
+        }
+
+        static void Train(JunkMessagesController jmc)
+        {
+            foreach (var m in Good) jmc.learnGood(jmc.classifyMessage(Mail("colleague@example.org", m[0], m[1]), ClassifyMethod.Normal));
+            foreach (var m in Junk) jmc.learnJunk(jmc.classifyMessage(Mail("offers@shop.example", m[0], m[1]), ClassifyMethod.Normal));
+        }
+
+        public void Dispose()
+        {
+            connection.Close();
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void NewDatabaseClassifiesAMessage()
+        {
+            var jmc = Open();
+            Assert.Equal(0, jmc.GoodMessagesCount + jmc.JunkMessagesCount);
+            var cm = jmc.classifyMessage(GoodLike(), ClassifyMethod.HIGH);    // as jcConsole classifies new mail
+            Assert.NotEqual(MessageClass.NotClassifyed, cm.Class);
+            Assert.InRange(cm.Propability, 0.0, 1.0);
+            var tokens = cm.Result.AllTokens.GetListOrderedClassifyers().Cast<classifyer>().ToList();
+            Assert.Contains(tokens, t => t.Name == "meeting" && t.Type == TokenType.Word && t.Level == TokenLevel.SingleToken);
+            Assert.Contains(tokens, t => t.Name == "project report" && t.Level == TokenLevel.DoubleToken);
+            Assert.Contains(tokens, t => t.Name == "monday" && t.Type == TokenType.DegeneratedToken);
+        }
+
+        [Fact]
+        public void LearnedMessagesSteerTheClassification()
+        {
+            var jmc = Open();
+            Train(jmc);
+            Assert.Equal(3, jmc.GoodMessagesCount);
+            Assert.Equal(3, jmc.JunkMessagesCount);
+            Assert.True(jmc.TokenCount > 0);
+            Assert.Contains(jmc.classifyMessage(JunkLike(), ClassifyMethod.FULL).Class, new[] { MessageClass.Junk, MessageClass.PossibleJunk });
+            Assert.Contains(jmc.classifyMessage(GoodLike(), ClassifyMethod.FULL).Class, new[] { MessageClass.Good, MessageClass.PossibleGood });
+
+            // learning a known message again changes nothing; learning it as the other kind moves it
+            var first = Mail("colleague@example.org", Good[0][0], Good[0][1]);
+            Assert.Equal(mood.GOOD, jmc.IsMessageTrained(first));
+            jmc.learnGood(jmc.classifyMessage(first, ClassifyMethod.Normal));
+            Assert.Equal(3, jmc.GoodMessagesCount);
+            jmc.learnJunk(jmc.classifyMessage(first, ClassifyMethod.Normal));
+            Assert.Equal(2, jmc.GoodMessagesCount);
+            Assert.Equal(4, jmc.JunkMessagesCount);
+            Assert.Equal(mood.JUNK, jmc.IsMessageTrained(first));
+        }
+
+        [Fact]
+        public void LearningSurvivesClosingAndReopening()
+        {
+            var jmc = Open();
+            Train(jmc);
+            int tokens = jmc.TokenCount;
+            double junk = jmc.classifyMessage(JunkLike(), ClassifyMethod.FULL).Propability;
+            connection.Close();
+
+            jmc = Open();
+            Assert.Equal(3, jmc.GoodMessagesCount);
+            Assert.Equal(3, jmc.JunkMessagesCount);
+            Assert.Equal(tokens, jmc.TokenCount);
+            Assert.Equal(mood.Good, jmc.IsMessageTrained(Mail("colleague@example.org", Good[1][0], Good[1][1])));
+            Assert.Equal(junk, jmc.classifyMessage(JunkLike(), ClassifyMethod.FULL).Propability);
+        }
+
+        [Fact]
+        public void TrustedSenderWinsAndBlockedSenderIsJunk()
+        {
+            string contacts = Path.Combine(dir, "contacts.txt"), white = Path.Combine(dir, "white.lst"), black = Path.Combine(dir, "black.lst");
+            File.WriteAllLines(contacts, new[] { "Friend <Friend@Example.org>" });
+            var lists = new BlockListManager(white, new FileBasedContactProvider(contacts), black, new FileBasedContactProvider(contacts));
+            lists.White.updateItemsUsingProvider();
+            lists.White.persist();
+            lists.Black.AddContact("spammer@example.net");
+            lists.Black.AddContact("gone@example.net");
+            lists.Black.DeleteContact("gone@example.net");
+            lists.Black.persist();
+
+            var jmc = Open();
+            Train(jmc);
+            jmc.setBlockList(new BlockListManager(white, null, black, null));    // read back from the files
+            var fromFriend = jmc.classifyMessage(JunkLike("Friend <friend@example.org>"), ClassifyMethod.FULL);
+            Assert.Equal(MessageClass.Good, fromFriend.Class);
+            Assert.Equal(BlockListType.CONTACT, fromFriend.IsInBlockList);
+            var fromSpammer = jmc.classifyMessage(GoodLike("spammer@example.net"), ClassifyMethod.FULL);
+            Assert.Equal(MessageClass.Junk, fromSpammer.Class);
+            Assert.Equal(BlockListType.BLOCK, fromSpammer.IsInBlockList);
+            Assert.Equal(BlockListType.none, jmc.classifyMessage(GoodLike("gone@example.net"), ClassifyMethod.FULL).IsInBlockList);
+        }
+
+        [Fact]
+        public void ShippedFeatureFilesLoadAndMatch()
+        {
+            var jmc = Open();
+            int dat = jmc.loadFeatures(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "features.dat"));
+            int ext = jmc.loadFeatures(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "features.ext"));
+            Assert.True(dat > 0 && ext > 0);
+            Assert.Equal(dat + ext, jmc.FeaturesCount);
+            Assert.Equal(jmc.FeaturesCount, jmc.getAllFeatureClassifyers().Count);    // one classifyer per feature
+
+            var features = jmc.classifyMessage(Mail("123456@example.ru", "cheap Viagra here", "Win big at the CASINO"), ClassifyMethod.FULL)
+                .Result.Features.Cast<classifyer>().Select(f => f.Name).ToList();
+            Assert.Contains("m{Subject c(VIAGRA)}", features);                       // case ignored (ContainsWord~)
+            Assert.Contains("m{Sender c(***IsNumeric***)  c(***True***)}", features);
+            Assert.Contains("m{*OrMatcher*}", features);
+            Assert.Empty(jmc.classifyMessage(GoodLike(), ClassifyMethod.FULL).Result.Features);
+
+            string bad = Path.Combine(dir, "bad.dat");
+            File.WriteAllLines(bad, new[] { "SubjectMatcher;IsBlank", "SubjectMatcher;NoSuchCondition" });
+            Assert.Equal(-2, jmc.loadFeatures(bad));
+            Assert.Equal(dat + ext, jmc.FeaturesCount);    // a file with a bad line adds nothing
+        }
+
+        [Fact]
+        public void RebuildingEmptiesTheDatabase()
+        {
+            var jmc = Open();
+            Train(jmc);
+            Assert.True(connection.createNewDatabase());
+            Assert.Equal(0, jmc.GoodMessagesCount + jmc.JunkMessagesCount);
+            Assert.Equal(0, jmc.TokenCount);
+            Assert.Equal(mood.Unknown, jmc.IsMessageTrained(Mail("colleague@example.org", Good[0][0], Good[0][1])));
+
+            // what is learned into the rebuilt file is kept
+            jmc.learnGood(jmc.classifyMessage(GoodLike(), ClassifyMethod.Normal));
+            int tokens = jmc.TokenCount;
+            connection.Close();
+            jmc = Open();
+            Assert.Equal(1, jmc.GoodMessagesCount);
+            Assert.True(tokens > 0);
+            Assert.Equal(tokens, jmc.TokenCount);
+        }
+
+        [Fact]
+        public void BnrTokensAreBuiltFromBodyWords()
+        {
+            var jmc = Open();
+            Train(jmc);
+            jmc.UseBNR = true;
+            var tokens = jmc.classifyMessage(GoodLike(), ClassifyMethod.FULL).Result.AllTokens.GetListOrderedClassifyers().Cast<classifyer>();
+            Assert.Contains(tokens, t => t.Type == TokenType.BNR);
+        }
+    }
+}
