@@ -121,6 +121,9 @@ namespace Tests
             lists.Black.AddContact("gone@example.net");
             lists.Black.DeleteContact("gone@example.net");
             lists.Black.persist();
+            var copy = (BlockList)lists.Black.Clone();    // the settings window edits a copy
+            copy.AddContact("other@example.net");
+            Assert.Equal(new[] { "spammer@example.net" }, lists.Black.Items.Cast<string>());
 
             var jmc = Open();
             Train(jmc);

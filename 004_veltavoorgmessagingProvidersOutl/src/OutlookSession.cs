@@ -141,6 +141,8 @@ namespace _veltavo.org.messaging.Providers.Outlook {
                         
 			_outlook = new Outlook.ApplicationClass();
 			_session = _outlook.Session;
+            _outlook.NewMailEx += _outlook_NewMailEx;
+            _outlook.Startup += _outlook_Startup;
             init(dbName);
             Session.GlobalSession = this;
             Suspend();

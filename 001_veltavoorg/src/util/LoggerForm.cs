@@ -48,7 +48,7 @@ namespace _veltavo.org.util
 		private delegate void AddLineHandler(string time, string text);
 
 		/// <summary>
-		/// One list entry per line of the text; the first carries the time.
+		/// One list entry per line of the text, newest entry first; its first line carries the time.
 		/// </summary>
 		private void addLine(string time, string text)
 		{
@@ -56,15 +56,16 @@ namespace _veltavo.org.util
 			{
 				return;
 			}
+			// The newest entry goes on top, so the list never has to scroll: scrolling a window
+			// while other UI threads read X events can hang under Mono.
 			string[] lines = text.Replace("\r\n", "\n").Split('\n');
 			lbLines.BeginUpdate();
-			lbLines.Items.Add("[" + time + "] " + lines[0]);
-			for(int i = 1; i < lines.Length; i++)
+			for(int i = lines.Length - 1; i > 0; i--)
 			{
-				lbLines.Items.Add("    " + lines[i]);
+				lbLines.Items.Insert(0, "    " + lines[i]);
 			}
+			lbLines.Items.Insert(0, "[" + time + "] " + lines[0]);
 			lbLines.EndUpdate();
-			lbLines.TopIndex = lbLines.Items.Count - 1;
 		}
 	}
 }

@@ -66,6 +66,24 @@ namespace renraVia.org.JMController.blockList
 		}
 
 		/// <summary>
+		/// A copy of the addresses, for showing them.
+		/// </summary>
+		public ICollection Items
+		{
+			get { lock (_adresses) { return (ArrayList)_adresses.Clone(); } }
+		}
+
+		/// <summary>
+		/// A copy with its own addresses (the settings window edits a copy), same file and provider.
+		/// </summary>
+		public object Clone()
+		{
+			BlockList copy = (BlockList)MemberwiseClone();
+			copy._adresses = (ArrayList)Items;
+			return copy;
+		}
+
+		/// <summary>
 		/// True when the bare address of the message's sender is in the list.
 		/// </summary>
 		public bool isEnlisted(Message aMessage)

@@ -1,0 +1,357 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using _veltavo.org.messaging;
+using _veltavo.org.messaging.Providers.Outlook;
+using renraVia.org.jcCore;
+using renraVia.org.jcCore.factory;
+using renraVia.org.jcCore.messaging;
+using renraVia.org.jcCore.settings;
+using renraVia.org.JMController;
+using renraVia.org.JMController.blockList;
+using renraVia.org.JMController.database;
+using Xunit;
+using Message = _veltavo.org.messaging.Message;
+using OutlookApp = Microsoft.Office.Interop.Outlook.Application;
+
+namespace Tests
+{
+    // Part 002's processing joined as jcFactory joins it (SettingManager on an OutlookSession, JCConnection,
+    // JunkMessagesController, CommandProcessor, NewMessageProcessor, jcConsole), on the Outlook stand-in's
+    // store and a temp token file. Each test works in folders of its own under the store's first store.
+    public class CoreTests : IDisposable
+    {
+        static readonly string Temp = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "coretests-" + Guid.NewGuid())).FullName;
+        static readonly object Once = new object();
+        static string storeDir, storeName;
+
+        readonly string id = Guid.NewGuid().ToString("N").Substring(0, 8);
+        readonly string dir;
+        OutlookSession session;
+        SettingManager settings;
+        JCConnection connection;
+
+        static readonly string[][] Good = {
+            new[] { "Meeting agenda for Monday", "Hi team, the project meeting moves to Monday at ten. Please bring the quarterly report and the budget figures." },
+            new[] { "Re: project report", "Thanks for the report draft, I added comments on the budget section and the schedule for the team." },
+            new[] { "Lunch on Friday", "Shall we meet for lunch on Friday after the team meeting? The project review can wait until Monday." } };
+        static readonly string[][] Junk = {
+            new[] { "Cheap pills online", "Buy cheap pills online now, best prices, no prescription, order today and save money" },
+            new[] { "You won the casino jackpot", "Claim your casino bonus now, win money fast, order your chips today" },
+            new[] { "Best prices on watches", "Order replica watches now at cheap prices, free shipping, buy today and save money" } };
+        const string JunkSubject = "Cheap casino offer", JunkBody = "Buy now and win money, cheap prices today, order now and save";
+
+        public CoreTests()
+        {
+            lock (Once)
+            {
+                if (storeDir == null)
+                {
+                    jcFactory.RootDir = Path.Combine(Temp, "root");
+                    if (OutlookApp.StoreFolder == null && Environment.GetEnvironmentVariable("OUTLOOK_STORE") == null)
+                        OutlookApp.StoreFolder = Path.Combine(Temp, "store");
+                }
+                dir = Directory.CreateDirectory(Path.Combine(Temp, id)).FullName;
+                session = new OutlookSession(Path.Combine(dir, "session.db"));      // as the add-in creates it
+                if (storeDir == null)
+                {
+                    string inbox = session.DefaultFolder.FullName;                     // \\Store\Inbox
+                    storeName = inbox.Substring(2, inbox.LastIndexOf('\\') - 2);
+                    storeDir = Path.Combine(OutlookApp.StoreFolder ?? Environment.GetEnvironmentVariable("OUTLOOK_STORE"), storeName);
+                }
+                settings = new SettingManager(session);
+                session.setSettingManager(settings);
+            }
+        }
+
+        public void Dispose()
+        {
+            session.Suspend();
+            if (connection != null) connection.Close();
+        }
+
+        Folder NewFolder(string name)
+        {
+            Directory.CreateDirectory(Path.Combine(storeDir, id + "-" + name));
+            return session["\\\\" + storeName + "\\" + id + "-" + name];
+        }
+
+        string DirOf(Folder f) { return Path.Combine(storeDir, f.Name); }
+
+        void Drop(Folder f, string from, string subject, string body)
+        {
+            File.WriteAllText(Path.Combine(DirOf(f), Guid.NewGuid() + ".eml"),
+                "From: " + from + "\r\nTo: me@example.org\r\nSubject: " + subject + "\r\nDate: " + DateTime.Now.ToString("r") + "\r\n\r\n" + body + "\r\n");
+        }
+
+        bool Holds(Folder f, string subject)
+        {
+            return Directory.GetFiles(DirOf(f), "*.eml").Any(p => File.ReadAllText(p).Contains("Subject: " + subject + "\r\n"));
+        }
+
+        static Message Mail(string from, string subject, string body)
+        {
+            return new LocalMessage("From: " + from + "\r\nTo: me@example.org\r\nSubject: " + subject + "\r\n", subject, body, null);
+        }
+
+        // The connection and controller as jcFactory builds them, with jcConsole's analyzer options.
+        JunkMessagesController Engine(string tokenFile, bool trained)
+        {
+            connection = new JCConnection();
+            var jmc = new JunkMessagesController(connection, settings.Properties.AsString(UserProperties.AI_ALGORYTHM));
+            jmc.UseDoubleTokens = true;
+            jmc.UseTokenDegenerator = true;
+            jmc.UseBNR = true;
+            Assert.True(connection.open(new ConnectionInfo("RENRAVIA", tokenFile), false, false));
+            if (trained)
+            {
+                foreach (var m in Good) jmc.learnGood(jmc.classifyMessage(Mail("colleague@example.org", m[0], m[1]), ClassifyMethod.PARSEONLY));
+                foreach (var m in Junk) jmc.learnJunk(jmc.classifyMessage(Mail("offers@shop.example", m[0], m[1]), ClassifyMethod.PARSEONLY));
+                jmc.Commit();
+            }
+            return jmc;
+        }
+
+        void UseFolders(Folder inbox, Folder junk, Folder good, Folder bad)
+        {
+            Settings s = settings.Current;
+            foreach (var e in new[] { Tuple.Create(Settings.INBOXES, inbox), Tuple.Create(Settings.SPAM, junk), Tuple.Create(Settings.GOOD, good), Tuple.Create(Settings.BAD, bad) })
+            {
+                s[e.Item1].clear();
+                s[e.Item1].addFolder(e.Item2);
+                s[e.Item1].Default = e.Item2;
+            }
+            s[Settings.EXTERNAL_SPAM_BOXES].clear();
+        }
+
+        static void Wait(Func<bool> done, string what)
+        {
+            var until = DateTime.Now.AddSeconds(30);
+            while (!done())
+            {
+                Assert.True(DateTime.Now < until, "timed out waiting for " + what);
+                Application.DoEvents();                  // the windows jcConsole opens live on this thread
+                Thread.Sleep(20);
+            }
+        }
+
+        // New mail reaches the processor as OutlookSession hands it on (Folder.scanForNewMessages -> OnNewMail).
+        void Arrive(Folder inbox, NewMessageProcessor nmm)
+        {
+            inbox.scanForNewMessages((folder, m) => nmm.processNewMessage(folder, m));
+        }
+
+        [Fact]
+        public void NewJunkMailIsClassifiedLearnedAndMovedToTheJunkFolder()
+        {
+            var jmc = Engine(Path.Combine(dir, "token.storage"), true);
+            Folder inbox = NewFolder("Inbox"), junk = NewFolder("Junk");
+            UseFolders(inbox, junk, inbox, junk);
+            var cmd = new CommandProcessor(settings, jmc);
+            var nmm = new NewMessageProcessor(null, jmc, cmd);
+            ClassifiedMessage seen = null;
+            nmm.OnHasUpdate += cm => seen = cm;
+
+            Drop(inbox, "offers@shop.example", JunkSubject, JunkBody);
+            Arrive(inbox, nmm);
+            Wait(() => seen != null, "the new mail");
+
+            Assert.Contains(seen.Class, new[] { MessageClass.Junk, MessageClass.PossibleJunk });
+            Assert.Equal(4, jmc.JunkMessagesCount);
+            Assert.Equal(mood.Bad, jmc.IsMessageTrained(seen.Message));
+            Assert.Contains(seen, cmd.Messages.Cast<ClassifiedMessage>());
+            Assert.False(Holds(inbox, JunkSubject));
+            Assert.True(Holds(junk, JunkSubject));
+        }
+
+        [Fact]
+        public void RecoveredMessageGoesBackToTheInboxLearnedAsGood()
+        {
+            var jmc = Engine(Path.Combine(dir, "token.storage"), true);
+            Folder inbox = NewFolder("Inbox"), junk = NewFolder("Junk");
+            UseFolders(inbox, junk, inbox, junk);
+            var cmd = new CommandProcessor(settings, jmc);
+            var nmm = new NewMessageProcessor(null, jmc, cmd);
+            ClassifiedMessage seen = null;
+            nmm.OnHasUpdate += cm => seen = cm;
+            Drop(inbox, "offers@shop.example", JunkSubject, JunkBody);
+            Arrive(inbox, nmm);
+            Wait(() => seen != null, "the new mail");
+            Assert.True(Holds(junk, JunkSubject));
+
+            cmd.RecoverMessage(seen.Message);                 // as jcConsole.TreasAsGood does
+            Assert.True(Holds(junk, JunkSubject));           // the move waits for commit
+            cmd.commit();
+            Assert.True(Holds(inbox, JunkSubject));
+            Assert.False(Holds(junk, JunkSubject));
+            Assert.Equal(mood.Good, jmc.IsMessageTrained(seen.Message));
+            Assert.Equal(4, jmc.GoodMessagesCount);
+            Assert.Equal(3, jmc.JunkMessagesCount);
+        }
+
+        [Fact]
+        public void TrainingOverGoodAndJunkFoldersCompletes()
+        {
+            var jmc = Engine(Path.Combine(dir, "token.storage"), false);
+            Folder good = NewFolder("Good"), bad = NewFolder("Bad");
+            foreach (var m in Good) Drop(good, "colleague@example.org", m[0], m[1]);
+            foreach (var m in Junk) Drop(bad, "offers@shop.example", m[0], m[1]);
+            UseFolders(good, bad, good, bad);
+            var tp = new TrainingProcessor(settings.Current[Settings.GOOD].GetActiveFolders(), settings.Current[Settings.BAD].GetActiveFolders(), jmc);
+            FinishType? finished = null;
+            tp.OnMakeProgress += (type, current, max, currentTotal, maxTotal, folder) => { };
+            tp.OnHasFinished += type => finished = type;
+            tp.start();
+            Wait(() => finished != null, "the training");
+
+            Assert.Equal(FinishType.TRAINING_COMPLETED, finished);
+            Assert.False(tp.IsRunning);
+            Assert.Equal(3, jmc.GoodMessagesCount);
+            Assert.Equal(3, jmc.JunkMessagesCount);
+        }
+
+        [Fact]
+        public void FolderSettingsReadBackWithUnknownFoldersAsGhosts()
+        {
+            Folder inbox = NewFolder("Inbox"), junk = NewFolder("Junk"), gone = NewFolder("Gone");
+            UseFolders(inbox, junk, inbox, junk);
+            settings.Current[Settings.EXTERNAL_SPAM_BOXES].clear();
+            settings.Current[Settings.EXTERNAL_SPAM_BOXES].addFolder(gone);
+            settings.saveSettings();
+            Directory.Delete(DirOf(gone));
+
+            Settings read = SettingManager.loadSettings(jcFactory.ApplicationData["FOLDERINF"], new OutlookSession(Path.Combine(dir, "session2.db")));
+            Assert.NotNull(read);
+            foreach (string key in new[] { Settings.INBOXES, Settings.SPAM, Settings.GOOD, Settings.BAD, Settings.EXTERNAL_SPAM_BOXES })
+                Assert.Equal(settings.Current[key].ToString(), read[key].ToString());
+            Assert.Equal(inbox.FullName, read[Settings.INBOXES].Default.FullName);
+            Assert.IsType<GhostFolder>(read[Settings.EXTERNAL_SPAM_BOXES].GetFolders()[0]);
+            Assert.Empty(read[Settings.EXTERNAL_SPAM_BOXES].GetActiveFolders());
+            Assert.NotNull(new Settings()["ANY"]);
+            var copy = (Settings)read.Clone();
+            copy[Settings.GOOD].clear();
+            Assert.Single(read[Settings.GOOD].GetFolders());
+        }
+
+        // jcConsole on parts built as jcFactory builds them, with its registry settings pointing at a trained
+        // token file and an installed flag, so no wizard opens; the previous registry values come back after.
+        void WithConsole(Action<jcConsole, JunkMessagesController, CommandProcessor, NewMessageProcessor, Folder, Folder> test)
+        {
+            string token = Path.Combine(dir, "token.storage");
+            Engine(token, true);
+            connection.Close();
+            connection = new JCConnection();
+            var jmc = new JunkMessagesController(connection, settings.Properties.AsString(UserProperties.AI_ALGORYTHM));
+            var cmd = new CommandProcessor(settings, jmc);
+            var nmm = new NewMessageProcessor(session, jmc, cmd);
+            var lists = new BlockListManager(Path.Combine(dir, "white.lst"), new OutlookContactsProvider(session),
+                                             Path.Combine(dir, "black.lst"), new FileBasedContactProvider(Path.Combine(dir, "senders.txt")));
+            var stm = new StatisticManager(connection, nmm);
+            Folder inbox = NewFolder("Inbox"), junk = NewFolder("Junk");
+            UseFolders(inbox, junk, inbox, junk);
+
+            string key = jcFactory.ApplicationData["REG_KEY"];
+            RegistryKey user = Registry.CurrentUser.OpenSubKey(key, true), machine = Registry.LocalMachine.OpenSubKey(key, true);
+            var values = new[] {
+                Tuple.Create(user, UserProperties.DATABASE_STRING, new ConnectionInfo("RENRAVIA", token).ConfigString),
+                Tuple.Create(user, UserProperties.POP_NEWMAIL, "False"), Tuple.Create(user, UserProperties.POPUP_GOOD, "False"),
+                Tuple.Create(user, UserProperties.POPUP_UNCERTAIN, "False"), Tuple.Create(user, UserProperties.POPUP_JUNK, "False"),
+                Tuple.Create(machine, UserProperties.IsINSTALLED, "True") };
+            var before = values.Select(v => v.Item1.GetValue(v.Item2)).ToArray();
+            try
+            {
+                foreach (var v in values) v.Item1.SetValue(v.Item2, v.Item3);
+                var con = new jcConsole(connection, session, jmc, nmm, settings, lists, cmd, stm);
+                test(con, jmc, cmd, nmm, inbox, junk);
+                stm.close();
+            }
+            finally
+            {
+                for (int i = 0; i < values.Length; i++)
+                    if (before[i] == null) values[i].Item1.DeleteValue(values[i].Item2, false); else values[i].Item1.SetValue(values[i].Item2, before[i]);
+            }
+        }
+
+        [Fact]
+        public void CancelledTrainingAbortsAndNewMailIsScannedAgain()
+        {
+            WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
+            {
+                foreach (var m in Good) Drop(inbox, "colleague@example.org", m[0], m[1]);
+                con.CheckNewMessages();
+                Wait(() => cmd.Count == 3, "the first scan");
+                Folder good = NewFolder("Good");
+                Drop(good, "colleague@example.org", "Budget review", "The budget review for the project is on Monday.");
+                settings.Current[Settings.GOOD].clear();
+                settings.Current[Settings.GOOD].addFolder(good);
+                FinishType? finished = null;
+                lock (jmc)                                    // holds the run at its first message
+                {
+                    con.learnAI(false, false);
+                    var tp = (TrainingProcessor)typeof(jcConsole).GetField("_trainProcessor", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(con);
+                    tp.OnHasFinished += type => finished = type;
+                    tp.cancel();                              // what LearnProgress's Cancel does
+                }
+                Wait(() => finished != null, "the cancelled training");
+                Assert.Equal(FinishType.Aborted, finished);
+                Assert.False(con.IsAItraining);
+
+                Drop(inbox, "colleague@example.org", "After the training", "The project meeting is on Monday.");
+                con.CheckNewMessages();
+                Wait(() => cmd.Messages.Cast<ClassifiedMessage>().Any(c => c.Subject == "After the training"), "mail after the cancelled training");
+            });
+        }
+
+        [Fact]
+        public void ProofRunListsAMessageFiledInTheWrongFolder()
+        {
+            WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
+            {
+                Folder review = NewFolder("Review"), good = NewFolder("Good");
+                Drop(good, "offers@shop.example", JunkSubject, JunkBody);             // junk filed as good
+                foreach (var m in Good.Take(2)) Drop(good, "colleague@example.org", m[0], m[1]);
+                settings.Current[Settings.GOOD].clear();
+                settings.Current[Settings.GOOD].addFolder(good);
+                var proof = con.createProofProcessor();
+                FinishType? finished = null;
+                int errors = 0;
+                proof.OnMakeProgress += (type, current, max, currentTotal, maxTotal, folder) => { };
+                proof.OnError += () => errors++;
+                proof.OnHasFinished += type => finished = type;
+                proof.start();
+
+                // the run first asks for a review folder (Session.pick): choose ours
+                Form dialog = null;
+                Wait(() => (dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Select Folder")) != null, "the folder dialog");
+                dialog.Invoke(new MethodInvoker(() =>
+                {
+                    var tree = dialog.Controls.OfType<TreeView>().First();
+                    tree.SelectedNode = All(tree.Nodes).First(n => Path.GetFullPath(DirOf(review)) == Path.GetFullPath((string)n.Tag));
+                    dialog.DialogResult = DialogResult.OK;
+                }));
+                Wait(() => finished != null, "the proof run");
+
+                Assert.Equal(FinishType.TRAINING_COMPLETED, finished);
+                var wrong = proof.getWrongClassifiedList().Cast<ClassifiedMessage>().Concat(proof.getPossibleJunk().Cast<ClassifiedMessage>()).ToList();
+                Assert.Contains(wrong, c => c.Subject == JunkSubject);
+                Assert.DoesNotContain(wrong, c => c.Subject == Good[0][0]);
+                Assert.True(errors >= 1);
+                Assert.True(Holds(review, JunkSubject));
+            });
+        }
+
+        static System.Collections.Generic.IEnumerable<TreeNode> All(TreeNodeCollection nodes)
+        {
+            foreach (TreeNode n in nodes)
+            {
+                yield return n;
+                foreach (TreeNode c in All(n.Nodes)) yield return c;
+            }
+        }
+    }
+}
