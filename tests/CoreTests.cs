@@ -323,25 +323,32 @@ namespace Tests
                 proof.OnMakeProgress += (type, current, max, currentTotal, maxTotal, folder) => { };
                 proof.OnError += () => errors++;
                 proof.OnHasFinished += type => finished = type;
-                proof.start();
-
                 // the run first asks for a review folder (Session.pick): choose ours
-                Form dialog = null;
-                Wait(() => (dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Select Folder")) != null, "the folder dialog");
-                dialog.Invoke(new MethodInvoker(() =>
+                string picked = null;
+                var pick = new System.Windows.Forms.Timer { Interval = 50 };
+                pick.Tick += (o, e) =>
                 {
-                    var tree = dialog.Controls.OfType<TreeView>().First();
-                    tree.SelectedNode = All(tree.Nodes).First(n => Path.GetFullPath(DirOf(review)) == Path.GetFullPath((string)n.Tag));
-                    dialog.DialogResult = DialogResult.OK;
-                }));
+                    Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Select Folder");
+                    if (dialog == null) return;
+                    pick.Stop();
+                    dialog.BeginInvoke(new MethodInvoker(() =>
+                    {
+                        var tree = dialog.Controls.OfType<TreeView>().First();
+                        tree.SelectedNode = All(tree.Nodes).First(n => Path.GetFullPath(DirOf(review)) == Path.GetFullPath((string)n.Tag));
+                        dialog.DialogResult = DialogResult.OK;
+                        picked = tree.SelectedNode.Tag + "";
+                    }));
+                };
+                pick.Start();
+                proof.start();
                 Wait(() => finished != null, "the proof run");
 
                 Assert.Equal(FinishType.TRAINING_COMPLETED, finished);
                 var wrong = proof.getWrongClassifiedList().Cast<ClassifiedMessage>().Concat(proof.getPossibleJunk().Cast<ClassifiedMessage>()).ToList();
                 Assert.Contains(wrong, c => c.Subject == JunkSubject);
                 Assert.DoesNotContain(wrong, c => c.Subject == Good[0][0]);
-                Assert.True(errors >= 1);
-                Assert.True(Holds(review, JunkSubject));
+                Assert.True(errors >= 1, "errors");
+                Assert.True(Holds(review, JunkSubject), "review: " + string.Join(",", Directory.GetFileSystemEntries(DirOf(review))) + " picked=" + picked);
             });
         }
 

@@ -24,7 +24,7 @@ namespace Microsoft.Office.Interop.Outlook
         private MAPIFolder _current;
         private volatile object[] _selection = new object[0];
         private string _dirs, _files;   // what the tree and the list were last built from
-        private bool _building;
+        private bool _building, _filling;
 
         public event ExplorerEvents_10_SelectionChangeEventHandler SelectionChange;
         public event ExplorerEvents_10_BeforeFolderSwitchEventHandler BeforeFolderSwitch;
@@ -67,21 +67,17 @@ namespace Microsoft.Office.Interop.Outlook
             {
                 bool cancel = false;
                 ExplorerEvents_10_BeforeFolderSwitchEventHandler h = BeforeFolderSwitch;
-                if (!_building && h != null) h(new MAPIFolder((string)e.Node.Tag), ref cancel);
+                if (!_building && h != null && (string)e.Node.Tag != _current.Dir) h(new MAPIFolder((string)e.Node.Tag), ref cancel);
                 e.Cancel = cancel;
             };
             _tree.AfterSelect += delegate (object s, TreeViewEventArgs e)
             {
-                if (_building) return;
+                if (_building || (string)e.Node.Tag == _current.Dir) return;
                 _current = new MAPIFolder((string)e.Node.Tag);
                 Fill();
                 if (FolderSwitch != null) FolderSwitch();
             };
-            _list.SelectedIndexChanged += delegate
-            {
-                _selection = _list.SelectedItems.Cast<ListViewItem>().Select(r => r.Tag).ToArray();
-                if (SelectionChange != null) SelectionChange();
-            };
+            _list.SelectedIndexChanged += delegate { if (!_filling) Selected(); };
             _list.DoubleClick += delegate
             {
                 if (_list.SelectedItems.Count > 0 && _list.SelectedItems[0].Tag is MailItem)
@@ -128,6 +124,7 @@ namespace Microsoft.Office.Interop.Outlook
             string[] selected = _selection.OfType<MailItem>().Select(m => m.EntryID).ToArray();
             Items items = _current.Items;
             items.Sort("ReceivedTime", true);
+            _filling = true;
             _list.BeginUpdate();
             _list.Items.Clear();
             foreach (object o in items)
@@ -142,7 +139,16 @@ namespace Microsoft.Office.Interop.Outlook
                 if (m != null) row.Selected = selected.Contains(m.EntryID);
             }
             _list.EndUpdate();
+            _filling = false;
             _files = Listing();
+            if (!selected.SequenceEqual(_list.SelectedItems.Cast<ListViewItem>().Select(r => r.Tag).OfType<MailItem>().Select(m => m.EntryID))) Selected();
+            else _selection = _list.SelectedItems.Cast<ListViewItem>().Select(r => r.Tag).ToArray();
+        }
+
+        private void Selected()
+        {
+            _selection = _list.SelectedItems.Cast<ListViewItem>().Select(r => r.Tag).ToArray();
+            if (SelectionChange != null) SelectionChange();
         }
 
         private string Listing()

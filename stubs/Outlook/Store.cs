@@ -48,6 +48,7 @@ namespace Microsoft.Office.Interop.Outlook
     public delegate void ExplorerEvents_10_BeforeMoveEventHandler(ref bool Cancel);
 
     /// <summary>The one Outlook of the process: every instance works on the same store and windows.</summary>
+    [System.Runtime.InteropServices.Guid("D7597511-B1BE-4A6F-89D3-577EA86E4F92")]
     public class Application
     {
         /// <summary>Store folder; set it before the first instance, else OUTLOOK_STORE is read.</summary>
@@ -58,6 +59,7 @@ namespace Microsoft.Office.Interop.Outlook
         public NameSpace Session { get { return MailStore.Session; } }
         public LanguageSettings LanguageSettings { get { return new LanguageSettings(); } }
         public string Version { get { return typeof(Application).Assembly.GetName().Version.ToString(); } }
+        /// <summary>The stand-in's own product code (the Guid above).</summary>
         public string ProductCode { get { return typeof(Application).GUID.ToString("B").ToUpperInvariant(); } }
         public void Quit() { MailStore.Quit(); }
 
