@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -73,6 +72,12 @@ namespace Tests
         {
             session.Suspend();
             if (connection != null) connection.Close();
+            try
+            {
+                foreach (string d in Directory.GetDirectories(storeDir, id + "-*")) Directory.Delete(d, true);
+                Directory.Delete(dir, true);
+            }
+            catch (IOException) { }
         }
 
         Folder NewFolder(string name)
@@ -324,7 +329,6 @@ namespace Tests
                 proof.OnError += () => errors++;
                 proof.OnHasFinished += type => finished = type;
                 // the run first asks for a review folder (Session.pick): choose ours
-                string picked = null;
                 var pick = new System.Windows.Forms.Timer { Interval = 50 };
                 pick.Tick += (o, e) =>
                 {
@@ -336,7 +340,6 @@ namespace Tests
                         var tree = dialog.Controls.OfType<TreeView>().First();
                         tree.SelectedNode = All(tree.Nodes).First(n => Path.GetFullPath(DirOf(review)) == Path.GetFullPath((string)n.Tag));
                         dialog.DialogResult = DialogResult.OK;
-                        picked = tree.SelectedNode.Tag + "";
                     }));
                 };
                 pick.Start();
@@ -347,8 +350,8 @@ namespace Tests
                 var wrong = proof.getWrongClassifiedList().Cast<ClassifiedMessage>().Concat(proof.getPossibleJunk().Cast<ClassifiedMessage>()).ToList();
                 Assert.Contains(wrong, c => c.Subject == JunkSubject);
                 Assert.DoesNotContain(wrong, c => c.Subject == Good[0][0]);
-                Assert.True(errors >= 1, "errors");
-                Assert.True(Holds(review, JunkSubject), "review: " + string.Join(",", Directory.GetFileSystemEntries(DirOf(review))) + " picked=" + picked);
+                Assert.True(errors >= 1);
+                Assert.True(Holds(review, JunkSubject));                          // a copy for review
             });
         }
 

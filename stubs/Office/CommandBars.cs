@@ -21,10 +21,7 @@ namespace Microsoft.Office.Core
     public class LanguageSettings
     {
         /// <summary>The language the machine was installed with, as a locale id.</summary>
-        public int get_LanguageID(MsoAppLanguageID Id)
-        {
-            return CultureInfo.InstalledUICulture.LCID;
-        }
+        public int get_LanguageID(MsoAppLanguageID Id) { return CultureInfo.InstalledUICulture.LCID; }
     }
 
     public class CommandBars
@@ -34,12 +31,7 @@ namespace Microsoft.Office.Core
 
         public CommandBar this[object Index]
         {
-            get
-            {
-                foreach (CommandBar bar in _bars)
-                    if (bar.Name == Convert.ToString(Index)) return bar;
-                throw new ArgumentException("No command bar named " + Index);
-            }
+            get { return _bars.Find(b => b.Name == Convert.ToString(Index)) ?? throw new ArgumentException("No command bar named " + Index); }
         }
     }
 
@@ -74,11 +66,7 @@ namespace Microsoft.Office.Core
         private readonly bool _menu;
         private readonly List<CommandBarControl> _list = new List<CommandBarControl>();
 
-        internal CommandBarControls(ToolStripItemCollection items, bool menu)
-        {
-            _items = items;
-            _menu = menu;
-        }
+        internal CommandBarControls(ToolStripItemCollection items, bool menu) { _items = items; _menu = menu; }
 
         /// <summary>By 1-based position or by caption (ignoring '&amp;'); throws when absent.</summary>
         public CommandBarControl this[object Index]
@@ -117,11 +105,7 @@ namespace Microsoft.Office.Core
             return c;
         }
 
-        internal void Remove(CommandBarControl c)
-        {
-            _list.Remove(c);
-            _items.Remove(c.Item);
-        }
+        internal void Remove(CommandBarControl c) { _list.Remove(c); _items.Remove(c.Item); }
 
         internal void Reset()
         {

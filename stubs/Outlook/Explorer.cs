@@ -29,13 +29,10 @@ namespace Microsoft.Office.Interop.Outlook
         public event ExplorerEvents_10_SelectionChangeEventHandler SelectionChange;
         public event ExplorerEvents_10_BeforeFolderSwitchEventHandler BeforeFolderSwitch;
         public event ExplorerEvents_10_FolderSwitchEventHandler FolderSwitch;
-        /// <summary>Never raised here.</summary>
+        // Never raised here (the window has no copy, cut, paste or move).
         public event ExplorerEvents_10_BeforeItemCopyEventHandler BeforeItemCopy;
-        /// <summary>Never raised here.</summary>
         public event ExplorerEvents_10_BeforeItemCutEventHandler BeforeItemCut;
-        /// <summary>Never raised here.</summary>
         public event ExplorerEvents_10_BeforeItemPasteEventHandler BeforeItemPaste;
-        /// <summary>Never raised here.</summary>
         public event ExplorerEvents_10_BeforeMoveEventHandler BeforeMove;
 
         internal Explorer()
@@ -48,10 +45,10 @@ namespace Microsoft.Office.Interop.Outlook
             menuBar.Controls.Insert(MsoControlType.msoControlPopup, ToolsMenuId, "&Tools", true, 1);
             _bars = new CommandBars(menuBar, new CommandBar("Standard", standard));
 
-            _list.Columns.Add("From", 200);
-            _list.Columns.Add("Subject", 380);
-            _list.Columns.Add("Received", 140);
-            _list.Columns.Add("Size", 70);
+            _list.Columns.Add("From", 170);
+            _list.Columns.Add("Subject", 300);
+            _list.Columns.Add("Received", 130);
+            _list.Columns.Add("Size", 60);
             SplitContainer split = new SplitContainer { Dock = DockStyle.Fill, Size = ClientSize };
             split.SplitterDistance = 220;
             split.Panel1.Controls.Add(_tree);
@@ -190,6 +187,8 @@ namespace Microsoft.Office.Interop.Outlook
                     TreeView tree = new TreeView { Dock = DockStyle.Fill, HideSelection = false };
                     AddNodes(tree.Nodes, MailStore.Root);
                     tree.ExpandAll();
+                    string chosen = null;
+                    tree.AfterSelect += delegate (object s, TreeViewEventArgs e) { chosen = (string)e.Node.Tag; };
                     FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 34, FlowDirection = FlowDirection.RightToLeft };
                     Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
                     Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
@@ -199,8 +198,7 @@ namespace Microsoft.Office.Interop.Outlook
                     f.Controls.Add(buttons);
                     f.AcceptButton = ok;
                     f.CancelButton = cancel;
-                    if (f.ShowDialog() == DialogResult.OK && tree.SelectedNode != null)
-                        picked = new MAPIFolder((string)tree.SelectedNode.Tag);
+                    if (f.ShowDialog() == DialogResult.OK && chosen != null) picked = new MAPIFolder(chosen);
                 }
             });
             return picked;

@@ -21,27 +21,14 @@ namespace Microsoft.Office.Interop.Outlook
         private string _to = "", _body = "";
         private Mime _mime;
 
-        internal MailItem(string path)
-        {
-            _path = path;
-            _parent = new MAPIFolder(Path.GetDirectoryName(path));
-        }
-
-        internal MailItem(MAPIFolder folder)
-        {
-            _parent = folder;
-            _own = new ItemState { UnRead = false };
-        }
+        internal MailItem(string path) { _path = path; _parent = new MAPIFolder(Path.GetDirectoryName(path)); }
+        internal MailItem(MAPIFolder folder) { _parent = folder; _own = new ItemState { UnRead = false }; }
 
         private ItemState State { get { return _path == null ? _own : MailStore.State(_path); } }
 
         private Mime Content
         {
-            get
-            {
-                if (_path == null) return Mime.Parse(Encoding.UTF8.GetBytes(Compose()));
-                return _mime ?? (_mime = Mime.Parse(File.ReadAllBytes(_path)));
-            }
+            get { return _path == null ? Mime.Parse(Encoding.UTF8.GetBytes(Compose())) : _mime ?? (_mime = Mime.Parse(File.ReadAllBytes(_path))); }
         }
 
         public string Subject { get { return State.Subject ?? Content.Header("Subject") ?? ""; } set { State.Subject = value; } }
@@ -215,9 +202,7 @@ namespace Microsoft.Office.Interop.Outlook
 
         private static string Get(List<KeyValuePair<string, string>> headers, string name)
         {
-            foreach (KeyValuePair<string, string> h in headers)
-                if (string.Equals(h.Key, name, StringComparison.OrdinalIgnoreCase)) return h.Value;
-            return null;
+            return headers.Where(h => string.Equals(h.Key, name, StringComparison.OrdinalIgnoreCase)).Select(h => h.Value).FirstOrDefault();
         }
 
         private static string Param(string value, string name)

@@ -63,27 +63,19 @@ namespace Microsoft.Office.Interop.Outlook
         public string ProductCode { get { return typeof(Application).GUID.ToString("B").ToUpperInvariant(); } }
         public void Quit() { MailStore.Quit(); }
 
-        /// <summary>The explorer window, made on first call on the calling thread; null once closed.</summary>
+        /// <summary>The explorer window, made on first call (and again after it was closed) on the calling thread.</summary>
         public Explorer ActiveExplorer() { return MailStore.GetExplorer(); }
 
-        public Inspector ActiveInspector()
-        {
-            Inspector i = MailStore.Inspector;
-            return i != null && !i.Window.IsDisposed ? i : null;
-        }
+        public Inspector ActiveInspector() { Inspector i = MailStore.Inspector; return i != null && !i.Window.IsDisposed ? i : null; }
 
         /// <summary>A new unsaved mail in Drafts.</summary>
-        public object CreateItem(OlItemType ItemType)
-        {
-            return new MailItem(new MAPIFolder(MailStore.DefaultDir(OlDefaultFolders.olFolderDrafts)));
-        }
+        public object CreateItem(OlItemType ItemType) { return new MailItem(new MAPIFolder(MailStore.DefaultDir(OlDefaultFolders.olFolderDrafts))); }
 
         public event ApplicationEvents_11_NewMailEventHandler NewMail { add { MailStore.NewMail += value; } remove { MailStore.NewMail -= value; } }
         public event ApplicationEvents_11_NewMailExEventHandler NewMailEx { add { MailStore.NewMailEx += value; } remove { MailStore.NewMailEx -= value; } }
         public event ApplicationEvents_11_StartupEventHandler Startup { add { MailStore.Startup += value; } remove { MailStore.Startup -= value; } }
-        /// <summary>Never raised here.</summary>
+        // Never raised here (no logon, no options dialog).
         public event ApplicationEvents_11_MAPILogonCompleteEventHandler MAPILogonComplete;
-        /// <summary>Never raised here (there is no options dialog).</summary>
         public event ApplicationEvents_11_OptionsPagesAddEventHandler OptionsPagesAdd;
     }
 
@@ -138,9 +130,8 @@ namespace Microsoft.Office.Interop.Outlook
 
         public IEnumerator GetEnumerator() { return MailStore.SubDirs(_dir).Select(d => new MAPIFolder(d)).GetEnumerator(); }
 
-        /// <summary>Never raised here.</summary>
+        // Never raised here.
         public event FoldersEvents_FolderAddEventHandler FolderAdd;
-        /// <summary>Never raised here.</summary>
         public event FoldersEvents_FolderChangeEventHandler FolderChange;
     }
 
@@ -214,11 +205,9 @@ namespace Microsoft.Office.Interop.Outlook
             _list.AddRange(sorted);
         }
 
-        /// <summary>Never raised here.</summary>
+        // Never raised here.
         public event ItemsEvents_ItemAddEventHandler ItemAdd;
-        /// <summary>Never raised here.</summary>
         public event ItemsEvents_ItemChangeEventHandler ItemChange;
-        /// <summary>Never raised here.</summary>
         public event ItemsEvents_ItemRemoveEventHandler ItemRemove;
     }
 
@@ -301,21 +290,14 @@ namespace Microsoft.Office.Interop.Outlook
 
         internal static void Quit()
         {
-            lock (Lock)
-            {
-                if (_poller != null) _poller.Dispose();
-                _poller = null;
-            }
+            lock (Lock) { if (_poller != null) _poller.Dispose(); _poller = null; }
             if (Inspector != null) Close(Inspector.Window);
             Close(Explorer);
         }
 
         private static void Close(System.Windows.Forms.Form form)
         {
-            try
-            {
-                if (form != null && !form.IsDisposed && form.IsHandleCreated) form.BeginInvoke(new Action(form.Close));
-            }
+            try { if (form != null && !form.IsDisposed && form.IsHandleCreated) form.BeginInvoke(new Action(form.Close)); }
             catch (Exception e) { Trace.WriteLine("Outlook stand-in: " + e.Message); }
         }
 
@@ -323,8 +305,8 @@ namespace Microsoft.Office.Interop.Outlook
         {
             lock (Lock)
             {
-                if (Explorer == null) Explorer = new Explorer();
-                return Explorer.IsDisposed ? null : Explorer;
+                if (Explorer == null || Explorer.IsDisposed) Explorer = new Explorer();
+                return Explorer;
             }
         }
 
@@ -439,10 +421,7 @@ namespace Microsoft.Office.Interop.Outlook
             }
         }
 
-        internal static void Forget(string path)
-        {
-            lock (Lock) States.Remove(path);
-        }
+        internal static void Forget(string path) { lock (Lock) States.Remove(path); }
 
         internal static string FreeName(string dir, string name)
         {

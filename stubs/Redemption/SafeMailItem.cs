@@ -11,20 +11,9 @@ namespace Redemption
         private const int PR_TRANSPORT_MESSAGE_HEADERS = 0x007D001E;
         private MailItem _item;
 
-        public object Item
-        {
-            get { return _item; }
-            set { _item = (MailItem)value; }
-        }
+        public object Item { get { return _item; } set { _item = (MailItem)value; } }
 
-        private MailItem Mail
-        {
-            get
-            {
-                if (_item == null) throw new InvalidOperationException("SafeMailItem.Item is not set");
-                return _item;
-            }
-        }
+        private MailItem Mail { get { return _item ?? throw new InvalidOperationException("SafeMailItem.Item is not set"); } }
 
         /// <summary>The raw header block for PR_TRANSPORT_MESSAGE_HEADERS; null for a property the file does not hold.</summary>
         public object get_Fields(int PropTag)

@@ -5,6 +5,7 @@
  * the settings window and the wizard pages.
  */
 using System;
+using System.Drawing;
 using System.Windows.Forms;
 using _veltavo.org.messaging;
 using renraVia.org.jcCore.settings;
@@ -25,6 +26,8 @@ namespace renraVia.org.jcCore.UI
 			_caption.Height = 18;
 			_list.Dock = DockStyle.Fill;
 			_list.IntegralHeight = false;
+			_list.BackColor = SystemColors.Window;
+			_list.ForeColor = SystemColors.WindowText;
 			Panel buttons = new Panel();
 			buttons.Dock = DockStyle.Right;
 			buttons.Width = 86;
@@ -36,8 +39,12 @@ namespace renraVia.org.jcCore.UI
 			remove.Text = "Remove";
 			remove.SetBounds(8, 28, 76, 23);
 			remove.Click += new EventHandler(remove_Click);
-			buttons.Controls.Add(add);
-			buttons.Controls.Add(remove);
+			foreach (Button b in new Button[] { add, remove })
+			{
+				b.BackColor = SystemColors.Control;
+				b.ForeColor = SystemColors.ControlText;
+				buttons.Controls.Add(b);
+			}
 			Controls.Add(_list);
 			Controls.Add(buttons);
 			Controls.Add(_caption);
@@ -48,11 +55,6 @@ namespace renraVia.org.jcCore.UI
 			_folders = folders;
 			_con = con;
 			refreshList();
-		}
-
-		public FolderList Folders
-		{
-			get { return _folders; }
 		}
 
 		private void refreshList()

@@ -6,7 +6,6 @@
  * the edited copies through getSettings, getWhiteList and getBlackList. Cancel changes nothing.
  */
 using System;
-using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
 using renraVia.org.jcCore.settings;
@@ -113,6 +112,7 @@ namespace renraVia.org.jcCore.UI
 			ListBox addresses = new ListBox();
 			addresses.SetBounds(8, 38, 380, 292);
 			addresses.IntegralHeight = false;
+			addresses.BackColor = SystemColors.Window;
 			TextBox address = new TextBox();
 			address.SetBounds(8, 10, 380, 20);
 			Button add = new Button();

@@ -59,7 +59,7 @@ namespace renraVia.org.jcCore.UI
 			try
 			{
 				StatisticData t = stm.InitialTrainingStatistic;
-				_training.Text = "Training of " + t.Date.ToString("g") + ": " + t.GoodCount + " good and "
+				_training.Text = "Training of " + t.Date.ToString("d") + ": " + t.GoodCount + " good and "
 					+ t.JunkCount + " junk messages.";
 			}
 			catch (Exception ex)

@@ -40,14 +40,14 @@ namespace renraVia.org.jcCore.factory
         private static AppData	 _appData=null;
 
         /// <summary>
-        /// Built on the first read and then reused. _appData is assigned before its entries are
+        /// Built on the first read, and again after RootDir cleared it, then reused. _appData is assigned before its entries are
         /// filled, so the ApplicationData["ROOT"] reads inside the block return this same partly
         /// filled instance instead of building it again; ROOT must be set first for them to
         /// resolve. Example: with root C:\x, TOKENDB becomes C:\x\token.storage.
         /// </summary>
         public static AppData ApplicationData{
             get{
-                if( _appData==null ){
+                if( _appData==null || _appData.Count==0 ){
                     _appData= new AppData();
                     _appData["ROOT"]		= RootDir+"\\";
                     _appData["TOKENDB"] 	= ApplicationData["ROOT"]+"token.storage";				// Location of the token DB

@@ -19,8 +19,8 @@ namespace renraVia.org.jcCore.UI.ConfigWizard
 		public IntoPage()
 		{
 			Title = "Welcome";
-			Description = "This wizard sets up the junk filter: the folders new mail arrives in, the junk folder, "
-				+ "the database, and the training with your good and junk mail.\n\nPress Next to begin.";
+			Description = "This wizard sets up the junk filter: the folders new mail arrives in,\n"
+				+ "the junk folder, the database, and the training with your mail.\n\nPress Next to begin.";
 		}
 	}
 
@@ -32,7 +32,7 @@ namespace renraVia.org.jcCore.UI.ConfigWizard
 		{
 			_settings = settings;
 			Title = "Working folders";
-			Description = "Choose the folders in which new mail arrives, and the folder junk is moved to:";
+			Description = "Choose the folders new mail arrives in, and the folder junk goes to:";
 			FolderListBox inboxes = new FolderListBox("Inboxes:");
 			inboxes.setList(settings[Settings.INBOXES], con);
 			inboxes.SetBounds(0, 0, 320, 200);
@@ -62,7 +62,7 @@ namespace renraVia.org.jcCore.UI.ConfigWizard
 			_con = con;
 			_wizard = wizard;
 			Title = "Database";
-			Description = "The filter keeps what it learns in a database. Keep the current one or choose another:";
+			Description = "The filter keeps what it learns in a database.\nKeep the current one or choose another:";
 			_current.SetBounds(0, 0, 620, 40);
 			Button choose = new Button();
 			choose.Text = "Choose database...";
@@ -106,16 +106,14 @@ namespace renraVia.org.jcCore.UI.ConfigWizard
 	public class TheEnd : WizardPage
 	{
 		private jcConsole _con;
-		private Wizard _wizard;
 		private Label _state = new Label();
 
 		public TheEnd(jcConsole con, Wizard wizard)
 		{
 			_con = con;
-			_wizard = wizard;
 			Title = "Done";
-			Description = "The junk filter is set up. New mail is checked as it arrives, and junk is moved to the junk folder."
-				+ "\n\nPress Finish to close the wizard.";
+			Description = "The junk filter is set up. New mail is checked as it arrives,\n"
+				+ "and junk is moved to the junk folder.\n\nPress Finish to close the wizard.";
 			_state.SetBounds(0, 0, 620, 60);
 			panel1.Controls.Add(_state);
 		}

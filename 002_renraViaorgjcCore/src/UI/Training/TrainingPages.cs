@@ -16,9 +16,8 @@ namespace renraVia.org.jcCore.UI.Training
 		public StartPage()
 		{
 			Title = "Training";
-			Description = "The filter learns from your mail. On the next pages choose folders holding only good messages "
-				+ "and folders holding only junk; the more messages they hold, the better the filter judges."
-				+ "\n\nPress Next to continue.";
+			Description = "The filter learns from your mail. On the next pages choose folders\n"
+				+ "holding only good messages and folders holding only junk.\n\nPress Next to continue.";
 		}
 	}
 
@@ -61,7 +60,7 @@ namespace renraVia.org.jcCore.UI.Training
 			_settings = settings;
 			_modal = modal;
 			Title = "Summary";
-			Description = "The filter will be trained with the messages in these folders. Press the button below to start the training.";
+			Description = "The filter will learn from the messages in these folders.\nTraining starts when you go on.";
 			_folders.SetBounds(0, 0, 620, 240);
 			panel1.Controls.Add(_folders);
 		}
