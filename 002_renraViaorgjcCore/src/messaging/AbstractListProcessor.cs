@@ -2,7 +2,9 @@
  * Base of the processors that walk folder lists (training, proof). start runs process on a
  * background thread of its own; cancel only sets a flag that process polls through hasCanceleled.
  * When process returns, OnHasFinished reports TRAINING_COMPLETED for a run that was not cancelled
- * and Aborted for one that was (or that threw); IsRunning is already false then.
+ * and Aborted for one that was (or that threw); IsRunning is already false then. The event is
+ * posted to the thread that called start when that thread has a synchronization context (the
+ * windows' thread), so its handlers may open windows.
  */
 using System;
 using System.Runtime.CompilerServices;
@@ -17,6 +19,7 @@ namespace renraVia.org.jcCore.messaging
         private volatile bool _canceled;
         private volatile bool _running;
         private OnFinish onfinish;
+        private SynchronizationContext _starter;
 
         public event OnFinish OnHasFinished
         {
@@ -44,6 +47,7 @@ namespace renraVia.org.jcCore.messaging
                     return;
                 _running = true;
                 _canceled = false;
+                _starter = SynchronizationContext.Current;
             }
             Thread thread = new Thread(new ThreadStart(run));
             thread.IsBackground = true;
@@ -67,7 +71,9 @@ namespace renraVia.org.jcCore.messaging
             {
                 _running = false;
                 OnFinish handler = onfinish;
-                if (handler != null)
+                if (handler != null && _starter != null)
+                    _starter.Post(delegate { handler(type); }, null);
+                else if (handler != null)
                     handler(type);
             }
         }
