@@ -117,45 +117,6 @@ namespace Tests
             Assert.Single(read[Settings.GOOD].GetFolders());
         }
 
-        // jcConsole on parts built as jcFactory builds them, with its registry settings pointing at a trained
-        // token file and an installed flag, so no wizard opens; the previous registry values come back after.
-        void WithConsole(Action<jcConsole, JunkMessagesController, CommandProcessor, NewMessageProcessor, Folder, Folder> test)
-        {
-            string token = Path.Combine(dir, "token.storage");
-            Engine(token, true);
-            connection.Close();
-            connection = new JCConnection();
-            var jmc = new JunkMessagesController(connection, settings.Properties.AsString(UserProperties.AI_ALGORYTHM));
-            var cmd = new CommandProcessor(settings, jmc);
-            var nmm = new NewMessageProcessor(session, jmc, cmd);
-            var lists = new BlockListManager(Path.Combine(dir, "white.lst"), new OutlookContactsProvider(session),
-                                             Path.Combine(dir, "black.lst"), new FileBasedContactProvider(Path.Combine(dir, "senders.txt")));
-            var stm = new StatisticManager(connection, nmm);
-            Folder inbox = NewFolder("Inbox"), junk = NewFolder("Junk");
-            UseFolders(inbox, junk, inbox, junk);
-
-            string key = jcFactory.ApplicationData["REG_KEY"];
-            RegistryKey user = Registry.CurrentUser.OpenSubKey(key, true), machine = Registry.LocalMachine.OpenSubKey(key, true);
-            var values = new[] {
-                Tuple.Create(user, UserProperties.DATABASE_STRING, new ConnectionInfo("RENRAVIA", token).ConfigString),
-                Tuple.Create(user, UserProperties.POP_NEWMAIL, "False"), Tuple.Create(user, UserProperties.POPUP_GOOD, "False"),
-                Tuple.Create(user, UserProperties.POPUP_UNCERTAIN, "False"), Tuple.Create(user, UserProperties.POPUP_JUNK, "False"),
-                Tuple.Create(machine, UserProperties.IsINSTALLED, "True") };
-            var before = values.Select(v => v.Item1.GetValue(v.Item2)).ToArray();
-            try
-            {
-                foreach (var v in values) v.Item1.SetValue(v.Item2, v.Item3);
-                var con = new jcConsole(connection, session, jmc, nmm, settings, lists, cmd, stm);
-                test(con, jmc, cmd, nmm, inbox, junk);
-                stm.close();
-            }
-            finally
-            {
-                for (int i = 0; i < values.Length; i++)
-                    if (before[i] == null) values[i].Item1.DeleteValue(values[i].Item2, false); else values[i].Item1.SetValue(values[i].Item2, before[i]);
-            }
-        }
-
         [Fact]
         public void CancelledTrainingAbortsAndNewMailIsScannedAgain()
         {

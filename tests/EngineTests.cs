@@ -110,6 +110,14 @@ namespace Tests
         }
 
         [Fact]
+        public void AConnectionWithoutATypeRecordsTheRenraViaTypeItOpens()
+        {
+            connection = new JCConnection();
+            Assert.True(connection.open(new ConnectionInfo(null, Path.Combine(dir, "token.storage")), false, false));
+            Assert.Equal("RENRAVIA", new ConnectionInfo(connection.ConfigInfo.ConfigString).Type);   // what jcConsole saves
+        }
+
+        [Fact]
         public void TrustedSenderWinsAndBlockedSenderIsJunk()
         {
             string contacts = Path.Combine(dir, "contacts.txt"), white = Path.Combine(dir, "white.lst"), black = Path.Combine(dir, "black.lst");

@@ -92,6 +92,10 @@ namespace renraVia.org.JMController.database
 				_database = null;
 			}
 			this._database = createDatabaseInstance(config.Type);
+			// A config without a type opens the fallback RenraVia database and records that type,
+			// so the string saved after the open finds the same database at the next start.
+			if(config.Type == null)
+				config.Type = "RENRAVIA";
 			ConfigInfo = config;
 			_state = JCConnectionState.Closed;
 
