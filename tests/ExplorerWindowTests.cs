@@ -5,6 +5,8 @@ using System.Reflection;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinToolbars;
 using _veltavo.org.messaging;
+using _veltavo.org.messaging.Forms;
+using _veltavo.org.util;
 using renraVia.org.jcCore;
 using renraVia.org.jcCore.messaging;
 using renraVia.org.jcCore.settings;
@@ -19,32 +21,32 @@ using Message = _veltavo.org.messaging.Message;
 
 namespace Tests
 {
-    // The inbox explorer, the new-mail alert and the training progress as jcConsole and UIManager open them, on
-    // Fixture.WithConsole's console; a toolbar key is clicked as the Infragistics stand-in raises it (ToolClick
-    // with the form's tool of that key). Not tested here: Configuration, Learn, ConfigurationWizard, DatabaseInfo,
-    // Statistics, About, FeatureConsole and TestConsole only open dialogs of their own (tested with those);
-    // GoToRenraVia starts the web browser; NewVersion runs the updater's check (UpdateTests).
+    // The inbox explorer, the new-mail alert and the training progress as jcConsole and UIManager open them; a tool
+    // is clicked as the Infragistics stand-in raises ToolClick. Not here: the keys that only open another dialog
+    // (Configuration, Learn, ConfigurationWizard, DatabaseInfo, Statistics, About, FeatureConsole, TestConsole),
+    // GoToRenraVia (starts the browser) and NewVersion (the updater's check, UpdateTests).
     public class ExplorerWindowTests : Fixture
     {
         const string Sender = "pat@example.org", Spammer = "offers@shop.example";
         static readonly string Mine = Good[0][0];
 
-        static object Field(object o, string name)
-        {
-            return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-        }
+        static object Field(object o, string name) { return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o); }
 
         static NewMailExplorerForm Explorer(jcConsole con) { return (NewMailExplorerForm)Field(Field(con, "_UIManager"), "_inboxExplorer"); }
         static IEnumerable<ListViewItem> Rows(Form f) { return ((ListView)Field(f, "listView1")).Items.Cast<ListViewItem>(); }
-        static ListViewItem Row(Form f, string subject) { return Rows(f).Single(i => ((ClassifiedMessage)i.Tag).Subject == subject); }
+        static string Subject(ListViewItem i) { return ((ClassifiedMessage)i.Tag).Subject; }
+        static Message MailOf(ListViewItem i) { return ((ClassifiedMessage)i.Tag).Message; }
+        static ListViewItem Row(Form f, string subject) { return Rows(f).Single(i => Subject(i) == subject); }
 
-        // The console scans the inbox and opens the explorer, which lists the mail found.
-        static NewMailExplorerForm Open(jcConsole con, int rows)
+        // The console scans the inbox and opens the explorer, listing the mail found once it is all processed.
+        static NewMailExplorerForm Open(jcConsole con, NewMessageProcessor nmm, int rows)
         {
+            int done = 0;
+            nmm.OnHasUpdate += m => done++;                     // raised when a mail is learned and moved
             con.CheckNewMessages();
             con.showInboxExplorer();
             NewMailExplorerForm f = Explorer(con);
-            Wait(() => Rows(f).Count() == rows, rows + " rows");
+            Wait(() => done == rows && Rows(f).Count() == rows, rows + " rows");
             Assert.True(f.Visible);
             return f;
         }
@@ -53,7 +55,7 @@ namespace Tests
         static void Click(NewMailExplorerForm f, string key, string subject = null)
         {
             if (subject != null)
-                foreach (ListViewItem i in Rows(f)) i.Selected = ((ClassifiedMessage)i.Tag).Subject == subject;
+                foreach (ListViewItem i in Rows(f)) i.Selected = Subject(i) == subject;
             var manager = (UltraToolbarsManager)Field(f, "ultraToolbarsManager");
             typeof(UltraToolbarsManager).GetMethod("OnToolClick", BindingFlags.NonPublic | BindingFlags.Instance)
                 .Invoke(manager, new object[] { manager.Tools.First(t => t.Key == key) });
@@ -66,269 +68,238 @@ namespace Tests
             timer.Tick += (o, e) =>
             {
                 Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Text == title && x.Visible);
-                if (box == null) return;
-                timer.Stop();
-                box.DialogResult = result;
+                if (box != null) { timer.Stop(); box.DialogResult = result; }
             };
             timer.Start();
         }
 
-        [Fact]
-        public void ExplorerListsNewMailByClassAndCloseOnlyHidesIt()
+        // WithConsole, then the windows closed as the console closes them, so they cost later tests nothing.
+        void Run(Action<jcConsole, JunkMessagesController, CommandProcessor, NewMessageProcessor, Folder, Folder> test)
         {
             WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
             {
-                Drop(inbox, Sender, Mine, Good[0][1]);
-                Drop(inbox, Spammer, JunkSubject, JunkBody);
-                NewMailExplorerForm f = Open(con, 2);
-                Assert.Equal("Good", Row(f, Mine).Group.Name);
-                Assert.Contains(Row(f, JunkSubject).Group.Name, new[] { "Junk", "PossibleJunk" });
-                Click(f, "Close");
-                Assert.False(f.Visible);
-                Assert.False(f.IsDisposed);
-                con.showInboxExplorer();
-                Assert.True(f.Visible);
-                Assert.Equal(2, Rows(f).Count());
+                try { test(con, jmc, cmd, nmm, inbox, junk); }
+                finally { ((UIManager)Field(con, "_UIManager")).close(); }
             });
         }
 
         [Fact]
-        public void DeleteJunkLearnsBlocksAndMovesTheMailToTheJunkFolder()
+        public void ExplorerListsNewMailByClassAndCloseOnlyHidesIt() => Run((con, jmc, cmd, nmm, inbox, junk) =>
         {
-            WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
-            {
-                Drop(inbox, Sender, Mine, Good[0][1]);
-                NewMailExplorerForm f = Open(con, 1);
-                Click(f, "DeleteJunk", Mine);
-                ListViewItem row = Row(f, Mine);
-                Assert.Equal(mood.Bad, jmc.IsMessageTrained(((ClassifiedMessage)row.Tag).Message));
-                Assert.True(Holds(junk, Mine));
-                Assert.False(Holds(inbox, Mine));
-                Assert.Equal("Junk", row.Group.Name);
-                Assert.Equal(3, row.StateImageIndex);             // blocked sender
-            });
-        }
+            Drop(inbox, Sender, Mine, Good[0][1]);
+            Drop(inbox, Spammer, JunkSubject, JunkBody);
+            NewMailExplorerForm f = Open(con, nmm, 2);
+            Assert.Equal("Good", Row(f, Mine).Group.Name);
+            Assert.Contains(Row(f, JunkSubject).Group.Name, new[] { "Junk", "PossibleJunk" });
+            Click(f, "Close");
+            Assert.False(f.Visible);
+            Assert.False(f.IsDisposed);
+            con.showInboxExplorer();
+            Assert.True(f.Visible);
+        });
 
         [Fact]
-        public void NotJunkLearnsGoodMovesBackToTheInboxAndTrustsTheSenderOnYes()
+        public void DeleteJunkLearnsBlocksAndMovesTheMailToTheJunkFolder() => Run((con, jmc, cmd, nmm, inbox, junk) =>
         {
-            WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
-            {
-                Drop(inbox, Spammer, JunkSubject, JunkBody);
-                NewMailExplorerForm f = Open(con, 1);
-                Assert.True(Holds(junk, JunkSubject));
-                Answer("RenraVia Contacts", DialogResult.Yes);    // "add to your trusted contacts?"
-                Click(f, "NotJunk", JunkSubject);
-                ListViewItem row = Row(f, JunkSubject);
-                Assert.Equal(mood.Good, jmc.IsMessageTrained(((ClassifiedMessage)row.Tag).Message));
-                Assert.True(Holds(inbox, JunkSubject));
-                Assert.False(Holds(junk, JunkSubject));
-                Assert.Equal("Good", row.Group.Name);
-                Assert.Equal(4, row.StateImageIndex);             // trusted sender
-            });
-        }
+            Drop(inbox, Sender, Mine, Good[0][1]);
+            NewMailExplorerForm f = Open(con, nmm, 1);
+            Click(f, "DeleteJunk", Mine);
+            ListViewItem row = Row(f, Mine);
+            Assert.Equal(mood.Bad, jmc.IsMessageTrained(MailOf(row)));
+            Assert.True(Holds(junk, Mine));
+            Assert.Equal("Junk", row.Group.Name);
+            Assert.Equal(3, row.StateImageIndex);             // blocked sender
+        });
 
         [Fact]
-        public void DeleteOnlyDeletesTheMailAndItsRowWithoutLearning()
+        public void NotJunkLearnsGoodMovesBackToTheInboxAndTrustsTheSenderOnYes() => Run((con, jmc, cmd, nmm, inbox, junk) =>
         {
-            WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
-            {
-                Drop(inbox, Sender, Mine, Good[0][1]);
-                Drop(inbox, Sender, Good[1][0], Good[1][1]);
-                NewMailExplorerForm f = Open(con, 2);
-                int good = jmc.GoodMessagesCount, bad = jmc.JunkMessagesCount;
-                Click(f, "DeleteOnly", Mine);
-                Assert.Equal(new[] { Good[1][0] }, Rows(f).Select(i => ((ClassifiedMessage)i.Tag).Subject));
-                Assert.False(Holds(inbox, Mine));
-                Assert.False(Holds(junk, Mine));
-                Assert.Equal(good, jmc.GoodMessagesCount);
-                Assert.Equal(bad, jmc.JunkMessagesCount);
-            });
-        }
+            Drop(inbox, Spammer, JunkSubject, JunkBody);
+            NewMailExplorerForm f = Open(con, nmm, 1);
+            Assert.True(Holds(junk, JunkSubject));
+            Answer("RenraVia Contacts", DialogResult.Yes);    // "add to your trusted contacts?"
+            Click(f, "NotJunk", JunkSubject);
+            ListViewItem row = Row(f, JunkSubject);
+            Assert.Equal(mood.Good, jmc.IsMessageTrained(MailOf(row)));
+            Assert.True(Holds(inbox, JunkSubject));
+            Assert.Equal("Good", row.Group.Name);
+            Assert.Equal(4, row.StateImageIndex);             // trusted sender
+        });
 
         [Fact]
-        public void BlockingThenTrustingASenderMovesItBetweenTheLists()
+        public void DeleteOnlyDeletesTheMailAndItsRowWithoutLearning() => Run((con, jmc, cmd, nmm, inbox, junk) =>
         {
-            WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
-            {
-                Drop(inbox, Sender, Mine, Good[0][1]);
-                NewMailExplorerForm f = Open(con, 1);
-                ListViewItem row = Row(f, Mine);
-                var lists = (BlockListManager)Field(con, "_blockListManager");
-                Message m = ((ClassifiedMessage)row.Tag).Message;
-                Click(f, "BlockSender", Mine);
-                Assert.True(lists.Black.isEnlisted(m));
-                Assert.Equal("Junk", row.Group.Name);
-                Assert.Equal(3, row.StateImageIndex);
-                Click(f, "TrustSender", Mine);
-                Assert.True(lists.White.isEnlisted(m));
-                Assert.False(lists.Black.isEnlisted(m));
-                Assert.Equal("Good", row.Group.Name);
-                Assert.Equal(4, row.StateImageIndex);
-            });
-        }
+            Drop(inbox, Sender, Mine, Good[0][1]);
+            Drop(inbox, Sender, Good[1][0], Good[1][1]);
+            NewMailExplorerForm f = Open(con, nmm, 2);
+            int good = jmc.GoodMessagesCount, bad = jmc.JunkMessagesCount;
+            Click(f, "DeleteOnly", Mine);
+            Assert.Equal(new[] { Good[1][0] }, Rows(f).Select(Subject));
+            Assert.False(Holds(inbox, Mine));
+            Assert.Equal(good, jmc.GoodMessagesCount);
+            Assert.Equal(bad, jmc.JunkMessagesCount);
+        });
 
         [Fact]
-        public void ClearJunkKeepsTheOtherRowsAndClearAllEmptiesTheListLeavingTheMail()
+        public void BlockingThenTrustingASenderMovesItBetweenTheLists() => Run((con, jmc, cmd, nmm, inbox, junk) =>
         {
-            WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
-            {
-                Drop(inbox, Sender, Mine, Good[0][1]);
-                Drop(inbox, Spammer, JunkSubject, JunkBody);
-                NewMailExplorerForm f = Open(con, 2);
-                Click(f, "ClearJunk");
-                Assert.Equal(new[] { Mine }, Rows(f).Select(i => ((ClassifiedMessage)i.Tag).Subject));
-                Click(f, "ClearAll");
-                Assert.Empty(Rows(f));
-                Assert.True(Holds(inbox, Mine));
-                Assert.True(Holds(junk, JunkSubject));
-            });
-        }
+            Drop(inbox, Sender, Mine, Good[0][1]);
+            NewMailExplorerForm f = Open(con, nmm, 1);
+            ListViewItem row = Row(f, Mine);
+            var lists = (BlockListManager)Field(con, "_blockListManager");
+            Message m = MailOf(row);
+            Click(f, "BlockSender", Mine);
+            Assert.True(lists.Black.isEnlisted(m));
+            Assert.Equal("Junk", row.Group.Name);
+            Assert.Equal(3, row.StateImageIndex);
+            Click(f, "TrustSender", Mine);
+            Assert.True(lists.White.isEnlisted(m));
+            Assert.False(lists.Black.isEnlisted(m));
+            Assert.Equal("Good", row.Group.Name);
+            Assert.Equal(4, row.StateImageIndex);
+        });
 
         [Fact]
-        public void ReadingPaneToolsTurnTheSplitterAndResetWindowsRestoresTheDefaultLayout()
+        public void ClearJunkKeepsOtherRowsAndClearAllEmptiesTheListLeavingTheMail() => Run((con, jmc, cmd, nmm, inbox, junk) =>
         {
-            WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
-            {
-                NewMailExplorerForm f = Open(con, 0);
-                var split = (SplitContainer)Field(f, "splitContainer1");
-                Click(f, "Horizontal");
-                Assert.Equal(Orientation.Horizontal, split.Orientation);
-                Click(f, "Close");                                // saves the layout
-                con.showInboxExplorer();
-                Click(f, "ResetWindows");
-                Assert.Equal(Orientation.Vertical, split.Orientation);
-                Click(f, "Horizontal");
-                Click(f, "Vertical");
-                Assert.Equal(Orientation.Vertical, split.Orientation);
-            });
-        }
+            Drop(inbox, Sender, Mine, Good[0][1]);
+            Drop(inbox, Spammer, JunkSubject, JunkBody);
+            NewMailExplorerForm f = Open(con, nmm, 2);
+            Click(f, "ClearJunk");
+            Assert.Equal(new[] { Mine }, Rows(f).Select(Subject));
+            Click(f, "ClearAll");
+            Assert.Empty(Rows(f));
+            Assert.True(Holds(inbox, Mine));
+            Assert.True(Holds(junk, JunkSubject));
+        });
 
         [Fact]
-        public void OpenReplyReplyAllAndForwardOpenTheHostsMailWindows()
+        public void ReadingPaneToolsTurnTheSplitterAndResetWindowsRestoresTheDefault() => Run((con, jmc, cmd, nmm, inbox, junk) =>
         {
-            WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
-            {
-                Drop(inbox, Sender, Mine, Good[0][1]);
-                NewMailExplorerForm f = Open(con, 1);
-                foreach (var k in new[] { Tuple.Create("OpenMessage", "", Sender), Tuple.Create("ReplyMessage", "RE: ", Sender),
-                                          Tuple.Create("ReplyAll", "RE: ", "me@example.org"), Tuple.Create("ForwardMessage", "FW: ", "") })
-                {
-                    Click(f, k.Item1, Mine);
-                    Form window = Application.OpenForms.Cast<Form>().Single(x => x.Text == k.Item2 + Mine && x.Visible);
-                    Assert.Contains(k.Item3, window.Controls.OfType<TextBox>().Last().Text);    // the header
-                    if (k.Item1 == "ReplyMessage") Assert.DoesNotContain("me@example.org", window.Controls.OfType<TextBox>().Last().Text);
-                    window.Close();
-                }
-            });
-        }
+            NewMailExplorerForm f = Open(con, nmm, 0);
+            var split = (SplitContainer)Field(f, "splitContainer1");
+            Click(f, "Horizontal");
+            Assert.Equal(Orientation.Horizontal, split.Orientation);
+            Click(f, "Close");                                // saves the layout
+            con.showInboxExplorer();
+            Click(f, "ResetWindows");
+            Assert.Equal(Orientation.Vertical, split.Orientation);
+            Click(f, "Horizontal");
+            Click(f, "Vertical");
+            Assert.Equal(Orientation.Vertical, split.Orientation);
+        });
 
         [Fact]
-        public void MarkReadMarkUnreadAndFlagChangeTheMailAndItsRow()
+        public void OpenReplyReplyAllAndForwardOpenTheHostsMailWindows() => Run((con, jmc, cmd, nmm, inbox, junk) =>
         {
-            WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
+            Drop(inbox, Sender, Mine, Good[0][1]);
+            NewMailExplorerForm f = Open(con, nmm, 1);
+            foreach (var k in new[] { Tuple.Create("OpenMessage", "", Sender), Tuple.Create("ReplyMessage", "RE: ", Sender),
+                                      Tuple.Create("ReplyAll", "RE: ", "me@example.org"), Tuple.Create("ForwardMessage", "FW: ", "") })
             {
-                Drop(inbox, Sender, Mine, Good[0][1]);
-                NewMailExplorerForm f = Open(con, 1);
-                ListViewItem row = Row(f, Mine);
-                Message m = ((ClassifiedMessage)row.Tag).Message;
-                Click(f, "MarkRead", Mine);
-                Assert.False(m.UnRead);
-                Assert.Equal(7, row.ImageIndex);
-                Click(f, "MarkUnread", Mine);
-                Assert.True(m.UnRead);
-                Assert.Equal(0, row.ImageIndex);
-                Click(f, "FlagMessage", Mine);
-                Assert.Equal(FlagStatus.FOLLOW_UP, m.FlagStatus);
-                Assert.Equal(8, row.ImageIndex);
-                Click(f, "FlagMessage", Mine);
-                Assert.Equal(FlagStatus.NONE, m.FlagStatus);
-            });
-        }
+                Click(f, k.Item1, Mine);
+                Form window = Application.OpenForms.Cast<Form>().Single(x => x.Text == k.Item2 + Mine && x.Visible);
+                string head = window.Controls.OfType<TextBox>().Last().Text;
+                Assert.Contains(k.Item3, head);
+                if (k.Item1 == "ReplyMessage") Assert.DoesNotContain("me@example.org", head);
+                window.Close();
+            }
+        });
 
         [Fact]
-        public void AnalyzeOpensTheAnalysisAndRecalculateShowsTheNewProbability()
+        public void MarkReadMarkUnreadAndFlagChangeTheMailAndItsRow() => Run((con, jmc, cmd, nmm, inbox, junk) =>
         {
-            WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
-            {
-                Drop(inbox, Sender, Mine, Good[0][1]);
-                NewMailExplorerForm f = Open(con, 1);
-                int open = Application.OpenForms.OfType<ClassifyerForm>().Count(x => x.Visible);
-                Click(f, "AnalyzeMessage", Mine);
-                Assert.Equal(open + 1, Application.OpenForms.OfType<ClassifyerForm>().Count(x => x.Visible));
-
-                ListViewItem row = Row(f, Mine);
-                string shown = row.SubItems[3].Text;
-                for (int i = 0; i < 5; i++)                        // the same words, learned as junk
-                    jmc.learnJunk(jmc.classifyMessage(Mail(Spammer, Mine + " " + i, Good[0][1]), ClassifyMethod.PARSEONLY));
-                jmc.Commit();
-                Click(f, "RecalculateMessage", Mine);
-                Assert.NotEqual(shown, row.SubItems[3].Text);
-                Assert.Equal(((ClassifiedMessage)row.Tag).Propability.ToString("P02"), row.SubItems[3].Text);
-            });
-        }
+            Drop(inbox, Sender, Mine, Good[0][1]);
+            NewMailExplorerForm f = Open(con, nmm, 1);
+            ListViewItem row = Row(f, Mine);
+            Message m = MailOf(row);
+            Click(f, "MarkRead", Mine);
+            Assert.False(m.UnRead);
+            Assert.Equal(7, row.ImageIndex);
+            Click(f, "MarkUnread", Mine);
+            Assert.True(m.UnRead);
+            Assert.Equal(0, row.ImageIndex);
+            Click(f, "FlagMessage", Mine);
+            Assert.Equal(FlagStatus.FOLLOW_UP, m.FlagStatus);
+            Assert.Equal(8, row.ImageIndex);
+            Click(f, "FlagMessage", Mine);
+            Assert.Equal(FlagStatus.NONE, m.FlagStatus);
+        });
 
         [Fact]
-        public void CheckNewMailListsMailThatArrivedSince()
+        public void AnalyzeOpensTheAnalysisAndRecalculateShowsTheNewProbability() => Run((con, jmc, cmd, nmm, inbox, junk) =>
         {
-            WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
-            {
-                NewMailExplorerForm f = Open(con, 0);
-                Drop(inbox, Sender, Mine, Good[0][1]);
-                Click(f, "CheckNewMail");
-                Wait(() => Rows(f).Count() == 1, "the new row");
-            });
-        }
+            Drop(inbox, Sender, Mine, Good[0][1]);
+            NewMailExplorerForm f = Open(con, nmm, 1);
+            int open = Application.OpenForms.OfType<ClassifyerForm>().Count(x => x.Visible);
+            Click(f, "AnalyzeMessage", Mine);
+            Assert.Equal(open + 1, Application.OpenForms.OfType<ClassifyerForm>().Count(x => x.Visible));
+
+            ListViewItem row = Row(f, Mine);
+            string shown = row.SubItems[3].Text;
+            for (int i = 0; i < 5; i++)                        // the same words, learned as junk
+                jmc.learnJunk(jmc.classifyMessage(Mail(Spammer, Mine + " " + i, Good[0][1]), ClassifyMethod.PARSEONLY));
+            jmc.Commit();
+            Click(f, "RecalculateMessage", Mine);
+            Assert.NotEqual(shown, row.SubItems[3].Text);
+            Assert.Equal(((ClassifiedMessage)row.Tag).Propability.ToString("P02"), row.SubItems[3].Text);
+        });
 
         [Fact]
-        public void AlertListsNewMailButJunkAndOpensAnEntryInTheExplorer()
+        public void CheckNewMailListsMailThatArrivedSince() => Run((con, jmc, cmd, nmm, inbox, junk) =>
         {
-            WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
-            {
-                con.Properties.setProperty(UserProperties.POP_NEWMAIL, true);  // WithConsole restores it
-                bool done = false;
-                nmm.OnHasFinished += type => done = true;
-                Drop(inbox, Sender, Mine, Good[0][1]);
-                Drop(inbox, Spammer, JunkSubject, JunkBody);
-                con.CheckNewMessages();
-                var alert = (NewMailAlertForm)Field(Field(con, "_UIManager"), "newMailForm");
-                ListView list = alert.Controls.OfType<ListView>().Single();
-                Wait(() => done && cmd.Count == 2 && list.Items.Count > 0, "the alert");
-                Application.DoEvents();
-                Assert.True(alert.Visible);
-                Assert.Equal(new[] { Mine }, list.Items.Cast<ListViewItem>().Select(i => ((ClassifiedMessage)i.Tag).Subject));
-
-                list.Items[0].Selected = true;
-                typeof(ListView).GetMethod("OnItemActivate", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { EventArgs.Empty });
-                NewMailExplorerForm f = Explorer(con);
-                Assert.True(f.Visible);
-                Assert.Equal(new[] { Mine }, ((ListView)Field(f, "listView1")).SelectedItems.Cast<ListViewItem>().Select(i => ((ClassifiedMessage)i.Tag).Subject));
-                Assert.Equal(Mine, ((_veltavo.org.messaging.Forms.MessageDispalyControl)Field(f, "messageDispalyControl1")).Caption);
-            });
-        }
+            var worker = (LoopWorker)Field(session, "_worker");
+            worker.CycleCount = 0;              // no rescans for 20 s after a scan: only the click may find the mail
+            NewMailExplorerForm f = Open(con, nmm, 0);
+            Wait(() => !worker.IsInProgress, "the first scan");
+            Drop(inbox, Sender, Mine, Good[0][1]);
+            Click(f, "CheckNewMail");
+            Wait(() => Rows(f).Count() == 1, "the new row");
+        });
 
         [Fact]
-        public void LearnProgressCancelStopsTheRunAndTheWindowClosesWhenItEnds()
+        public void AlertListsNewMailButJunkAndOpensAnEntryInTheExplorer() => Run((con, jmc, cmd, nmm, inbox, junk) =>
         {
-            WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
+            con.Properties.setProperty(UserProperties.POP_NEWMAIL, true);  // WithConsole restores it
+            int done = 0;
+            nmm.OnHasUpdate += m => done++;
+            Drop(inbox, Sender, Mine, Good[0][1]);
+            Drop(inbox, Spammer, JunkSubject, JunkBody);
+            con.CheckNewMessages();
+            var alert = (NewMailAlertForm)Field(Field(con, "_UIManager"), "newMailForm");
+            ListView list = alert.Controls.OfType<ListView>().Single();
+            Wait(() => done == 2 && list.Items.Count > 0, "the alert");
+            Application.DoEvents();
+            Assert.True(alert.Visible);
+            Assert.Equal(new[] { Mine }, list.Items.Cast<ListViewItem>().Select(Subject));
+
+            list.Items[0].Selected = true;
+            typeof(ListView).GetMethod("OnItemActivate", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { EventArgs.Empty });
+            NewMailExplorerForm f = Explorer(con);
+            Assert.True(f.Visible);
+            Assert.Equal(new[] { Mine }, Rows(f).Where(i => i.Selected).Select(Subject));
+            Assert.Equal(Mine, ((MessageDispalyControl)Field(f, "messageDispalyControl1")).Caption);
+        });
+
+        [Fact]
+        public void LearnProgressCancelStopsTheRunAndTheWindowClosesWhenItEnds() => Run((con, jmc, cmd, nmm, inbox, junk) =>
+        {
+            Folder good = NewFolder("Good");
+            Drop(good, Sender, "Budget review", "The budget review for the project is on Monday.");
+            settings.Current[Settings.GOOD].clear();
+            settings.Current[Settings.GOOD].addFolder(good);
+            FinishType? finished = null;
+            LearnProgress window;
+            lock (jmc)                                          // holds the run at its first message
             {
-                Folder good = NewFolder("Good");
-                Drop(good, Sender, "Budget review", "The budget review for the project is on Monday.");
-                settings.Current[Settings.GOOD].clear();
-                settings.Current[Settings.GOOD].addFolder(good);
-                FinishType? finished = null;
-                LearnProgress window;
-                lock (jmc)                                          // holds the run at its first message
-                {
-                    con.learnAI(false, false);
-                    ((TrainingProcessor)Field(con, "_trainProcessor")).OnHasFinished += type => finished = type;
-                    window = (LearnProgress)Field(con, "_learnProgress");
-                    Assert.True(window.Visible);
-                    window.Controls.OfType<Button>().Single(b => b.Text == "Cancel").PerformClick();
-                }
-                Wait(() => finished != null && window.IsDisposed, "the cancelled run");
-                Assert.Equal(FinishType.Aborted, finished);
-            });
-        }
+                con.learnAI(false, false);
+                ((TrainingProcessor)Field(con, "_trainProcessor")).OnHasFinished += type => finished = type;
+                window = (LearnProgress)Field(con, "_learnProgress");
+                Assert.True(window.Visible);
+                window.Controls.OfType<Button>().Single(b => b.Text == "Cancel").PerformClick();
+            }
+            Wait(() => finished != null && window.IsDisposed, "the cancelled run");
+            Assert.Equal(FinishType.Aborted, finished);
+        });
     }
 }

@@ -65,6 +65,11 @@ namespace _veltavo.org.util
 				lbLines.Items.Insert(0, "    " + lines[i]);
 			}
 			lbLines.Items.Insert(0, "[" + time + "] " + lines[0]);
+			// The window shows the latest lines only; the log file keeps them all.
+			while(lbLines.Items.Count > 500)
+			{
+				lbLines.Items.RemoveAt(lbLines.Items.Count - 1);
+			}
 			lbLines.EndUpdate();
 		}
 	}
