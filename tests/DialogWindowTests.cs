@@ -24,8 +24,6 @@ namespace Tests
         // under the program's user and machine registry keys comes back (the windows write properties).
         void Run(Action<jcConsole, JunkMessagesController, Folder> test)
         {
-            var ic = (Control)typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            Console.WriteLine("PROBE " + System.Threading.Thread.CurrentThread.ManagedThreadId + " invokeRequired=" + ic.InvokeRequired + " ctx=" + System.Threading.SynchronizationContext.Current);
             string name = jcFactory.ApplicationData["REG_KEY"];
             var keys = new[] { Registry.CurrentUser.OpenSubKey(name, true), Registry.LocalMachine.OpenSubKey(name, true) };
             var saved = keys.Select(k => k.GetValueNames().ToDictionary(n => n, n => k.GetValue(n))).ToArray();

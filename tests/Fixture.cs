@@ -191,5 +191,20 @@ namespace Tests
                     if (before[i] == null) values[i].Item1.DeleteValue(values[i].Item2, false); else values[i].Item1.SetValue(values[i].Item2, before[i]);
             }
         }
+
+        // Mono's WindowsFormsSynchronizationContext posts every callback (the processors' finish) through one control,
+        // made on the thread that made the first control; when that is a worker's (the log window, made at the first
+        // Logger.log, which a Worker may call), nothing it posts reaches the tests' thread. Each test makes it its own.
+        readonly object postHere = PostHere();
+        static object PostHere()
+        {
+            FieldInfo f = typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static);
+            var posting = f == null ? null : (Control)f.GetValue(null);
+            if (posting == null || !posting.InvokeRequired) return null;
+            var mine = new Control();
+            mine.CreateControl();
+            f.SetValue(null, mine);
+            return null;
+        }
     }
 }
