@@ -32,7 +32,7 @@ namespace Tests
             Folder inbox = NewFolder("Inbox"), junk = NewFolder("Junk");
             UseFolders(inbox, junk, inbox, junk);
             var cmd = new CommandProcessor(settings, jmc);
-            var nmm = new NewMessageProcessor(null, jmc, cmd);
+            var nmm = Track(new NewMessageProcessor(null, jmc, cmd));
             ClassifiedMessage seen = null;
             nmm.OnHasUpdate += cm => seen = cm;
 
@@ -55,7 +55,7 @@ namespace Tests
             Folder inbox = NewFolder("Inbox"), junk = NewFolder("Junk");
             UseFolders(inbox, junk, inbox, junk);
             var cmd = new CommandProcessor(settings, jmc);
-            var nmm = new NewMessageProcessor(null, jmc, cmd);
+            var nmm = Track(new NewMessageProcessor(null, jmc, cmd));
             ClassifiedMessage seen = null;
             nmm.OnHasUpdate += cm => seen = cm;
             Drop(inbox, "offers@shop.example", JunkSubject, JunkBody);
@@ -104,7 +104,9 @@ namespace Tests
             settings.saveSettings();
             Directory.Delete(DirOf(gone));
 
-            Settings read = SettingManager.loadSettings(jcFactory.ApplicationData["FOLDERINF"], new OutlookSession(Path.Combine(dir, "session2.db")));
+            var other = new OutlookSession(Path.Combine(dir, "session2.db"));
+            Settings read = SettingManager.loadSettings(jcFactory.ApplicationData["FOLDERINF"], other);
+            other.Dispose();
             Assert.NotNull(read);
             foreach (string key in new[] { Settings.INBOXES, Settings.SPAM, Settings.GOOD, Settings.BAD, Settings.EXTERNAL_SPAM_BOXES })
                 Assert.Equal(settings.Current[key].ToString(), read[key].ToString());

@@ -20,7 +20,7 @@ namespace Tests
     // class) and acts on it, clicking buttons by their text.
     public class DialogWindowTests : Fixture
     {
-        // WithConsole with training making no backup (it asks for a file); after, the windows close and every value
+        // WithConsole with training making no backup (it asks for a file); after, every value
         // under the program's user and machine registry keys comes back (the windows write properties).
         void Run(Action<jcConsole, JunkMessagesController, Folder> test)
         {
@@ -37,7 +37,6 @@ namespace Tests
             }
             finally
             {
-                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList()) f.Close();
                 for (int i = 0; i < keys.Length; i++)
                 {
                     foreach (string n in keys[i].GetValueNames().Except(saved[i].Keys)) keys[i].DeleteValue(n);
@@ -55,13 +54,13 @@ namespace Tests
         static string Cell(Form f, string row) => Rows(f).First(i => i.Text == row).SubItems[1].Text;
         static IEnumerable<string> Names(FolderList list) => list.GetFolders().Cast<Folder>().Select(x => x.FullName);
 
-        // The returned check fails on a step's error or on a step never reached; an error, or 30 s without the
+        // The returned check fails on a step's error or on a step never reached; an error, or Patience seconds without the
         // check, cancels the modal windows.
         static Action Script(params (string window, Action<Form> act)[] steps)
         {
             int next = 0;
             Exception error = null;
-            DateTime until = DateTime.Now.AddSeconds(30);
+            DateTime until = DateTime.Now.AddSeconds(Patience);
             var timer = new Timer { Interval = 50 };
             Action cancel = () => { foreach (Form m in Application.OpenForms.Cast<Form>().Where(m => m.Modal).ToList()) m.DialogResult = DialogResult.Cancel; };
             timer.Tick += (o, e) =>

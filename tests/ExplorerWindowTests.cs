@@ -30,8 +30,6 @@ namespace Tests
         const string Sender = "pat@example.org", Spammer = "offers@shop.example";
         static readonly string Mine = Good[0][0];
 
-        static object Field(object o, string name) { return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o); }
-
         static NewMailExplorerForm Explorer(jcConsole con) { return (NewMailExplorerForm)Field(Field(con, "_UIManager"), "_inboxExplorer"); }
         static IEnumerable<ListViewItem> Rows(Form f) { return ((ListView)Field(f, "listView1")).Items.Cast<ListViewItem>(); }
         static string Subject(ListViewItem i) { return ((ClassifiedMessage)i.Tag).Subject; }
@@ -39,14 +37,12 @@ namespace Tests
         static ListViewItem Row(Form f, string subject) { return Rows(f).Single(i => Subject(i) == subject); }
 
         // The console scans the inbox and opens the explorer, listing the mail found once it is all processed.
-        static NewMailExplorerForm Open(jcConsole con, NewMessageProcessor nmm, int rows)
+        NewMailExplorerForm Open(jcConsole con, NewMessageProcessor nmm, int rows)
         {
-            int done = 0;
-            nmm.OnHasUpdate += m => done++;                     // raised when a mail is learned and moved
             con.CheckNewMessages();
             con.showInboxExplorer();
             NewMailExplorerForm f = Explorer(con);
-            Wait(() => done == rows && Rows(f).Count() == rows, rows + " rows");
+            Wait(() => handled == rows && Rows(f).Count() == rows, rows + " rows");   // handled: learned and moved
             Assert.True(f.Visible);
             return f;
         }
@@ -73,18 +69,8 @@ namespace Tests
             timer.Start();
         }
 
-        // WithConsole, then the windows closed as the console closes them, so they cost later tests nothing.
-        void Run(Action<jcConsole, JunkMessagesController, CommandProcessor, NewMessageProcessor, Folder, Folder> test)
-        {
-            WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
-            {
-                try { test(con, jmc, cmd, nmm, inbox, junk); }
-                finally { ((UIManager)Field(con, "_UIManager")).close(); }
-            });
-        }
-
         [Fact]
-        public void ExplorerListsNewMailByClassAndCloseOnlyHidesIt() => Run((con, jmc, cmd, nmm, inbox, junk) =>
+        public void ExplorerListsNewMailByClassAndCloseOnlyHidesIt() => WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
         {
             Drop(inbox, Sender, Mine, Good[0][1]);
             Drop(inbox, Spammer, JunkSubject, JunkBody);
@@ -99,7 +85,7 @@ namespace Tests
         });
 
         [Fact]
-        public void DeleteJunkLearnsBlocksAndMovesTheMailToTheJunkFolder() => Run((con, jmc, cmd, nmm, inbox, junk) =>
+        public void DeleteJunkLearnsBlocksAndMovesTheMailToTheJunkFolder() => WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
         {
             Drop(inbox, Sender, Mine, Good[0][1]);
             NewMailExplorerForm f = Open(con, nmm, 1);
@@ -112,7 +98,7 @@ namespace Tests
         });
 
         [Fact]
-        public void NotJunkLearnsGoodMovesBackToTheInboxAndTrustsTheSenderOnYes() => Run((con, jmc, cmd, nmm, inbox, junk) =>
+        public void NotJunkLearnsGoodMovesBackToTheInboxAndTrustsTheSenderOnYes() => WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
         {
             Drop(inbox, Spammer, JunkSubject, JunkBody);
             NewMailExplorerForm f = Open(con, nmm, 1);
@@ -127,7 +113,7 @@ namespace Tests
         });
 
         [Fact]
-        public void DeleteOnlyDeletesTheMailAndItsRowWithoutLearning() => Run((con, jmc, cmd, nmm, inbox, junk) =>
+        public void DeleteOnlyDeletesTheMailAndItsRowWithoutLearning() => WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
         {
             Drop(inbox, Sender, Mine, Good[0][1]);
             Drop(inbox, Sender, Good[1][0], Good[1][1]);
@@ -141,7 +127,7 @@ namespace Tests
         });
 
         [Fact]
-        public void BlockingThenTrustingASenderMovesItBetweenTheLists() => Run((con, jmc, cmd, nmm, inbox, junk) =>
+        public void BlockingThenTrustingASenderMovesItBetweenTheLists() => WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
         {
             Drop(inbox, Sender, Mine, Good[0][1]);
             NewMailExplorerForm f = Open(con, nmm, 1);
@@ -160,7 +146,7 @@ namespace Tests
         });
 
         [Fact]
-        public void ClearJunkKeepsOtherRowsAndClearAllEmptiesTheListLeavingTheMail() => Run((con, jmc, cmd, nmm, inbox, junk) =>
+        public void ClearJunkKeepsOtherRowsAndClearAllEmptiesTheListLeavingTheMail() => WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
         {
             Drop(inbox, Sender, Mine, Good[0][1]);
             Drop(inbox, Spammer, JunkSubject, JunkBody);
@@ -174,7 +160,7 @@ namespace Tests
         });
 
         [Fact]
-        public void ReadingPaneToolsTurnTheSplitterAndResetWindowsRestoresTheDefault() => Run((con, jmc, cmd, nmm, inbox, junk) =>
+        public void ReadingPaneToolsTurnTheSplitterAndResetWindowsRestoresTheDefault() => WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
         {
             NewMailExplorerForm f = Open(con, nmm, 0);
             var split = (SplitContainer)Field(f, "splitContainer1");
@@ -190,7 +176,7 @@ namespace Tests
         });
 
         [Fact]
-        public void OpenReplyReplyAllAndForwardOpenTheHostsMailWindows() => Run((con, jmc, cmd, nmm, inbox, junk) =>
+        public void OpenReplyReplyAllAndForwardOpenTheHostsMailWindows() => WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
         {
             Drop(inbox, Sender, Mine, Good[0][1]);
             NewMailExplorerForm f = Open(con, nmm, 1);
@@ -207,7 +193,7 @@ namespace Tests
         });
 
         [Fact]
-        public void MarkReadMarkUnreadAndFlagChangeTheMailAndItsRow() => Run((con, jmc, cmd, nmm, inbox, junk) =>
+        public void MarkReadMarkUnreadAndFlagChangeTheMailAndItsRow() => WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
         {
             Drop(inbox, Sender, Mine, Good[0][1]);
             NewMailExplorerForm f = Open(con, nmm, 1);
@@ -227,7 +213,7 @@ namespace Tests
         });
 
         [Fact]
-        public void AnalyzeOpensTheAnalysisAndRecalculateShowsTheNewProbability() => Run((con, jmc, cmd, nmm, inbox, junk) =>
+        public void AnalyzeOpensTheAnalysisAndRecalculateShowsTheNewProbability() => WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
         {
             Drop(inbox, Sender, Mine, Good[0][1]);
             NewMailExplorerForm f = Open(con, nmm, 1);
@@ -246,7 +232,7 @@ namespace Tests
         });
 
         [Fact]
-        public void CheckNewMailListsMailThatArrivedSince() => Run((con, jmc, cmd, nmm, inbox, junk) =>
+        public void CheckNewMailListsMailThatArrivedSince() => WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
         {
             var worker = (LoopWorker)Field(session, "_worker");
             worker.CycleCount = 0;              // no rescans for 20 s after a scan: only the click may find the mail
@@ -258,7 +244,7 @@ namespace Tests
         });
 
         [Fact]
-        public void AlertListsNewMailButJunkAndOpensAnEntryInTheExplorer() => Run((con, jmc, cmd, nmm, inbox, junk) =>
+        public void AlertListsNewMailButJunkAndOpensAnEntryInTheExplorer() => WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
         {
             con.Properties.setProperty(UserProperties.POP_NEWMAIL, true);  // WithConsole restores it
             int done = 0;
@@ -282,7 +268,7 @@ namespace Tests
         });
 
         [Fact]
-        public void LearnProgressCancelStopsTheRunAndTheWindowClosesWhenItEnds() => Run((con, jmc, cmd, nmm, inbox, junk) =>
+        public void LearnProgressCancelStopsTheRunAndTheWindowClosesWhenItEnds() => WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
         {
             Folder good = NewFolder("Good");
             Drop(good, Sender, "Budget review", "The budget review for the project is on Monday.");

@@ -1,10 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
+using _veltavo.org.forms;
+using _veltavo.org.util;
 using _veltavo.org.messaging;
 using _veltavo.org.messaging.Providers.Outlook;
 using renraVia.org.jcCore;
@@ -34,6 +37,11 @@ namespace Tests
         protected OutlookSession session;
         protected SettingManager settings;
         protected JCConnection connection;
+        protected jcConsole console;
+        protected int handled;                                  // mails the console's processor has handled
+        readonly List<NewMessageProcessor> processors = new List<NewMessageProcessor>();
+        readonly List<Form> windowsBefore = Application.OpenForms.Cast<Form>().ToList();
+        bool ended;
 
         protected static readonly string[][] Good = {
             new[] { "Meeting agenda for Monday", "Hi team, the project meeting moves to Monday at ten. Please bring the quarterly report and the budget figures." },
@@ -70,14 +78,53 @@ namespace Tests
 
         public void Dispose()
         {
+            End();
+            foreach (string d in Directory.GetDirectories(storeDir, id + "-*")) Directory.Delete(d, true);
+            Directory.Delete(dir, true);
+        }
+
+        // Ends what the test started, once the session's scan and the processors' mail have come to rest, through the
+        // program's own close paths (the console's Dispose, else the session's), and closes the windows it opened.
+        void End()
+        {
+            if (ended) return;
+            ended = true;
             session.Suspend();
+            int calm = 0;
+            Wait(() => (calm = Resting() ? calm + 1 : 0) >= 3, "the session and the processors to come to rest");
+            if (console != null) console.Dispose(); else session.Dispose();
             if (connection != null) connection.Close();
-            try
-            {
-                foreach (string d in Directory.GetDirectories(storeDir, id + "-*")) Directory.Delete(d, true);
-                Directory.Delete(dir, true);
-            }
-            catch (IOException) { }
+            CloseWindows(windowsBefore);
+        }
+
+        // The session's worker and each processor's queue asleep, with nothing left to do.
+        bool Resting()
+        {
+            var scans = (Worker)Field(session, "_worker");
+            return scans.Status != WorkerStatus.RUNNING && Asleep(scans)
+                && processors.All(p => { var queue = (Worker)Field(p, "workQueue"); return p.Count == 0 && queue.Status == WorkerStatus.IDLE && Asleep(queue); });
+        }
+
+        static bool Asleep(Worker w) { return (((Thread)Field(w, "worker", typeof(Worker))).ThreadState & ThreadState.WaitSleepJoin) != 0; }
+
+        protected static object Field(object o, string name, Type type = null)
+        {
+            return (type ?? o.GetType()).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+        }
+
+        // Disposes the windows opened since, but the log windows and the busy window, which live as long as the process.
+        internal static void CloseWindows(List<Form> before)
+        {
+            Application.DoEvents();
+            foreach (Form f in Application.OpenForms.Cast<Form>().Except(before).Where(f => !(f is LoggerForm) && !(f is BuisyForm)).ToList())
+                if (f.InvokeRequired) f.BeginInvoke(new MethodInvoker(f.Dispose)); else f.Dispose();
+        }
+
+        // A processor the test made itself, so End waits for it.
+        protected NewMessageProcessor Track(NewMessageProcessor nmm)
+        {
+            processors.Add(nmm);
+            return nmm;
         }
 
         protected Folder NewFolder(string name)
@@ -88,10 +135,12 @@ namespace Tests
 
         protected string DirOf(Folder f) { return Path.Combine(storeDir, f.Name); }
 
+        // A mail arrives whole, as in a mail store: written under another name, then moved in.
         protected void Drop(Folder f, string from, string subject, string body)
         {
-            File.WriteAllText(Path.Combine(DirOf(f), Guid.NewGuid() + ".eml"),
-                "From: " + from + "\r\nTo: me@example.org\r\nSubject: " + subject + "\r\nDate: " + DateTime.Now.ToString("r") + "\r\n\r\n" + body + "\r\n");
+            string file = Path.Combine(DirOf(f), Guid.NewGuid().ToString());
+            File.WriteAllText(file, "From: " + from + "\r\nTo: me@example.org\r\nSubject: " + subject + "\r\nDate: " + DateTime.Now.ToString("r") + "\r\n\r\n" + body + "\r\n");
+            File.Move(file, file + ".eml");
         }
 
         protected bool Holds(Folder f, string subject)
@@ -134,9 +183,12 @@ namespace Tests
             s[Settings.EXTERNAL_SPAM_BOXES].clear();
         }
 
+        // How long a wait may take on a busy machine of two cores.
+        protected const int Patience = 120;
+
         protected static void Wait(Func<bool> done, string what)
         {
-            var until = DateTime.Now.AddSeconds(30);
+            var until = DateTime.Now.AddSeconds(Patience);
             while (!done())
             {
                 Assert.True(DateTime.Now < until, "timed out waiting for " + what);
@@ -162,7 +214,8 @@ namespace Tests
             connection = new JCConnection();
             var jmc = new JunkMessagesController(connection, settings.Properties.AsString(UserProperties.AI_ALGORYTHM));
             var cmd = new CommandProcessor(settings, jmc);
-            var nmm = new NewMessageProcessor(session, jmc, cmd);
+            var nmm = Track(new NewMessageProcessor(session, jmc, cmd));
+            nmm.OnHasUpdate += m => handled++;
             var lists = new BlockListManager(Path.Combine(dir, "white.lst"), new OutlookContactsProvider(session),
                                              Path.Combine(dir, "black.lst"), new FileBasedContactProvider(Path.Combine(dir, "senders.txt")));
             var stm = new StatisticManager(connection, nmm);
@@ -181,12 +234,12 @@ namespace Tests
             try
             {
                 foreach (var v in values) v.Item1.SetValue(v.Item2, v.Item3);
-                var con = new jcConsole(connection, session, jmc, nmm, settings, lists, cmd, stm);
-                test(con, jmc, cmd, nmm, inbox, junk);
-                stm.close();
+                console = new jcConsole(connection, session, jmc, nmm, settings, lists, cmd, stm);
+                test(console, jmc, cmd, nmm, inbox, junk);
             }
             finally
             {
+                End();
                 for (int i = 0; i < values.Length; i++)
                     if (before[i] == null) values[i].Item1.DeleteValue(values[i].Item2, false); else values[i].Item1.SetValue(values[i].Item2, before[i]);
             }

@@ -13,8 +13,9 @@ namespace Tests
 {
     // The Outlook provider as the add-in creates it (OutlookSession on a scan-state file), on the
     // Outlook stand-in's store; each test works in folders of its own under the first store.
-    public class ProviderTests
+    public class ProviderTests : IDisposable
     {
+        readonly System.Collections.Generic.List<OutlookSession> sessions = new System.Collections.Generic.List<OutlookSession>();
         readonly string id = Guid.NewGuid().ToString("N").Substring(0, 8);
         readonly string temp = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "providertests-" + Guid.NewGuid())).FullName;
         readonly string storeDir, store;
@@ -28,7 +29,14 @@ namespace Tests
             storeDir = Path.Combine(OutlookApp.StoreFolder ?? Environment.GetEnvironmentVariable("OUTLOOK_STORE"), store);
         }
 
-        OutlookSession Session(string db = null) { return new OutlookSession(Path.Combine(temp, db ?? Guid.NewGuid() + ".db")); }
+        OutlookSession Session(string db = null)
+        {
+            var s = new OutlookSession(Path.Combine(temp, db ?? Guid.NewGuid() + ".db"));
+            sessions.Add(s);
+            return s;
+        }
+
+        public void Dispose() { foreach (OutlookSession s in sessions) s.Dispose(); }
 
         string Drop(string folder, string subject, string from = "Jane Doe <jane@example.org>")
         {

@@ -44,6 +44,7 @@ namespace Tests
             user.SetValue(UserProperties.DATABASE_STRING, new ConnectionInfo("RENRAVIA", token).ConfigString);
             machine.SetValue(UserProperties.IsINSTALLED, "True");
             var addin = new Connect();
+            var windows = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().ToList();
             try
             {
                 var outlook = new Microsoft.Office.Interop.Outlook.ApplicationClass();
@@ -57,6 +58,7 @@ namespace Tests
             finally
             {
                 addin.OnDisconnection();
+                Fixture.CloseWindows(windows);
                 if (db == null) user.DeleteValue(UserProperties.DATABASE_STRING, false); else user.SetValue(UserProperties.DATABASE_STRING, db);
                 if (installed == null) machine.DeleteValue(UserProperties.IsINSTALLED, false); else machine.SetValue(UserProperties.IsINSTALLED, installed);
             }

@@ -154,7 +154,8 @@ namespace renraVia.org.jcCore {
 
 			// On success the resolved string is saved twice, as the current default and under its
 			// own type's key, so switching back to that type later finds it. Statistics open only
-			// after the database does. A failed open returns false without calling Resume.
+			// after the database does. A failed open returns false; it resumes the session only
+			// when the previous database is open again.
 			if( dbIsOpen ){
 
               ConnectionInfo changedConInfo = _connection.ConfigInfo;
@@ -167,6 +168,7 @@ namespace renraVia.org.jcCore {
               return true;
             }
 
+            if( _connection.isOpen ) _Session.Resume();
             return false;
         }
 
@@ -490,13 +492,18 @@ namespace renraVia.org.jcCore {
         /// since in the learning process.
         /// </summary>		
 		public AIProofProcessor createProofProcessor(){
-        	// Detaches the block list from the controller before the proof; only the constructor
-        	// attaches it, so it stays detached after this call.
+        	// Detaches the block list from the controller before the proof; it is attached again
+        	// when the proof run ends.
         	_jmc.setBlockList(null);
 			AIProofProcessor procProof = new AIProofProcessor( _SettingManager.Current[Settings.GOOD].GetActiveFolders()
 		                                             , _SettingManager.Current[Settings.BAD].GetActiveFolders()
 		                                             , this, _jmc );
+			procProof.OnHasFinished += new OnFinish(_proofProcessor_OnHasFinished);
 			return procProof;
+		}
+
+		private void _proofProcessor_OnHasFinished(FinishType type){
+			_jmc.setBlockList(_blockListManager);
 		}
 		
         public void showFeatureConsole(){

@@ -42,6 +42,7 @@ namespace _veltavo.org.messaging.Providers.Outlook
         {
             _folder = folder;
             _folderInfo = folderInfo;
+            maxItems = folder.Items.Count;
         }
         public static string getFullFolderPath(Microsoft.Office.Interop.Outlook.MAPIFolder folder)
         {

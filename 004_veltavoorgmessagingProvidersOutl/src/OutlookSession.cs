@@ -194,10 +194,16 @@ namespace _veltavo.org.messaging.Providers.Outlook {
             }
         }
 		/// <summary>
-		/// Dispose closes the database before quitting Outlook and clears each field, so a second
-		/// call skips those steps.
+		/// Dispose stops the scans and Outlook's new-mail events, closes the database before
+		/// quitting Outlook and clears each field, so a second call skips those steps.
 		/// </summary>
 		public override void Dispose() {
+            if(_worker != null)
+                _worker.Suspend();
+            if(_outlook != null) {
+                _outlook.NewMailEx -= _outlook_NewMailEx;
+                _outlook.Startup -= _outlook_Startup;
+            }
             if(_outlookExplorer != null)
                 _outlookExplorer.Dispose();
             if(db != null) {

@@ -28,7 +28,18 @@ namespace Microsoft.Office.Interop.Outlook
 
         private Mime Content
         {
-            get { return _path == null ? Mime.Parse(Encoding.UTF8.GetBytes(Compose())) : _mime ?? (_mime = Mime.Parse(File.ReadAllBytes(_path))); }
+            get { return _path == null ? Mime.Parse(Encoding.UTF8.GetBytes(Compose())) : _mime ?? (_mime = Mime.Parse(Read(_path))); }
+        }
+
+        /// <summary>The file's bytes, read without keeping anyone from writing, moving or deleting it meanwhile.</summary>
+        private static byte[] Read(string path)
+        {
+            using (FileStream file = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))
+            using (MemoryStream bytes = new MemoryStream())
+            {
+                file.CopyTo(bytes);
+                return bytes.ToArray();
+            }
         }
 
         public string Subject { get { return State.Subject ?? Content.Header("Subject") ?? ""; } set { State.Subject = value; } }
@@ -44,7 +55,7 @@ namespace Microsoft.Office.Interop.Outlook
         public string Categories { get { return State.Categories; } set { State.Categories = value; } }
         public string FlagRequest { get { return State.FlagRequest; } set { State.FlagRequest = value; } }
         public string Mileage { get { return State.Mileage; } set { State.Mileage = value; } }
-        public string HTMLBody { get { return State.HTMLBody ?? Content.Html ?? ""; } set { State.HTMLBody = value; } }
+        public string HTMLBody { get { return State.HTMLBody ?? Content.Html ?? Mime.TextAsHtml(Content.Text) ?? ""; } set { State.HTMLBody = value; } }
         public object Parent { get { return _parent; } }
 
         // Read by Redemption's SafeMailItem and the inspector window.
@@ -291,6 +302,13 @@ namespace Microsoft.Office.Interop.Outlook
                 }
                 catch (FormatException) { return m.Value; }
             });
+        }
+
+        /// <summary>A text body as Outlook gives it through HTMLBody: HTML-escaped, each line break kept as a &lt;br&gt;.</summary>
+        internal static string TextAsHtml(string text)
+        {
+            if (text == null) return null;
+            return "<html><body>" + Regex.Replace(WebUtility.HtmlEncode(text), @"\r?\n", "<br>\r\n") + "</body></html>";
         }
 
         internal static string StripTags(string html)

@@ -1,11 +1,12 @@
 /*
- * A small "please wait" window with a UI thread of its own, so it keeps painting while the caller's
- * thread is busy. InitGUIThread starts that thread once; DisplayBuisy shows the window or changes
- * its text, and CloseDisplay hides it (again a no-op when already hidden).
+ * A small "please wait" window. InitGUIThread makes it once on the calling thread, the windows' thread
+ * (a second thread pumping its own messages would also handle the other windows' screen events under
+ * Mono, racing with their own thread). DisplayBuisy shows the window or changes its text and paints it at
+ * once, so the text stands while that thread goes on working; CloseDisplay hides it (again a no-op when
+ * already hidden). Both may be called from any thread: the window's own thread does the work.
  */
 using System;
 using System.Drawing;
-using System.Threading;
 using System.Windows.Forms;
 
 namespace _veltavo.org.forms
@@ -33,38 +34,37 @@ namespace _veltavo.org.forms
 		}
 
 		/// <summary>
-		/// Starts the window's thread and waits until the window can take calls; later calls do
-		/// nothing.
+		/// Makes the window on the calling thread; later calls do nothing.
 		/// </summary>
 		public static void InitGUIThread()
 		{
 			lock(_lock)
 			{
-				if(_form != null)
-				{
-					return;
-				}
-				ManualResetEvent ready = new ManualResetEvent(false);
-				Thread t = new Thread(delegate()
+				if(_form == null)
 				{
 					BuisyForm form = new BuisyForm();
 					IntPtr handle = form.Handle;
 					_form = form;
-					ready.Set();
-					Application.Run();
-				});
-				t.Name = "BuisyForm";
-				t.IsBackground = true;
-				t.SetApartmentState(ApartmentState.STA);
-				t.Start();
-				ready.WaitOne();
+				}
+			}
+		}
+
+		private static void onFormThread(MethodInvoker call)
+		{
+			if(_form.InvokeRequired)
+			{
+				_form.Invoke(call);
+			}
+			else
+			{
+				call();
 			}
 		}
 
 		public static void DisplayBuisy(string text)
 		{
 			InitGUIThread();
-			_form.Invoke(new MethodInvoker(delegate()
+			onFormThread(delegate()
 			{
 				_form.labText.Text = text;
 				if(!_form.Visible)
@@ -72,7 +72,7 @@ namespace _veltavo.org.forms
 					_form.Show();
 				}
 				_form.Refresh();
-			}));
+			});
 		}
 
 		public static void CloseDisplay()
@@ -81,10 +81,10 @@ namespace _veltavo.org.forms
 			{
 				return;
 			}
-			_form.Invoke(new MethodInvoker(delegate()
+			onFormThread(delegate()
 			{
 				_form.Hide();
-			}));
+			});
 		}
 	}
 }

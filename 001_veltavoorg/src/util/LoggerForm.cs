@@ -17,6 +17,11 @@ namespace _veltavo.org.util
 			lbLines.Dock = DockStyle.Fill;
 			lbLines.IntegralHeight = false;
 			lbLines.HorizontalScrollbar = true;
+			// Drawn here at a fixed width, so adding a line does not measure every line again (as a
+			// plainly drawn list does under Mono).
+			lbLines.DrawMode = DrawMode.OwnerDrawFixed;
+			lbLines.HorizontalExtent = 2000;
+			lbLines.DrawItem += new DrawItemEventHandler(drawLine);
 			this.Controls.Add(lbLines);
 			this.ClientSize = new System.Drawing.Size(600, 300);
 			this.Text = "Logger";
@@ -46,6 +51,15 @@ namespace _veltavo.org.util
 		}
 
 		private delegate void AddLineHandler(string time, string text);
+
+		private void drawLine(object sender, DrawItemEventArgs e)
+		{
+			e.DrawBackground();
+			if(e.Index >= 0 && e.Index < lbLines.Items.Count)
+			{
+				TextRenderer.DrawText(e.Graphics, (string)lbLines.Items[e.Index], e.Font, e.Bounds.Location, e.ForeColor);
+			}
+		}
 
 		/// <summary>
 		/// One list entry per line of the text, newest entry first; its first line carries the time.

@@ -262,9 +262,21 @@ namespace _veltavo.org.util
                 catch (Exception e)
                 {
                     // Any failure returns the worker to IDLE and the loop continues; the thread
-                    // never exits on its own.
-                    Status = WorkerStatus.IDLE;
-                    Logger.log(Name + " Worker", e);
+                    // never exits on its own. An interrupt from newWork may land again while the
+                    // status is set (taking its lock raises a pending interrupt); it only repeats
+                    // this step.
+                    for (bool done = false; !done; )
+                    {
+                        try
+                        {
+                            Status = WorkerStatus.IDLE;
+                            Logger.log(Name + " Worker", e);
+                            done = true;
+                        }
+                        catch (ThreadInterruptedException)
+                        {
+                        }
+                    }
                 }
 
 

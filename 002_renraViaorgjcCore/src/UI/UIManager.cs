@@ -1,6 +1,6 @@
 /*
  * Joins the new-message processor's events to the new-mail alert window, the inbox explorer and
- * the update checker. The constructor subscribes the handlers, builds the forms and starts a
+ * the update checker. The constructor builds the forms, then subscribes the handlers and starts a
  * version check. As each classified message arrives, updateNewMail can add it to the alert and can
  * open the explorer, depending on its class. Every user setting is read from the console's
  * properties at the moment it is used, so a changed setting applies to the next message.
@@ -37,9 +37,6 @@ namespace renraVia.org.jcCore.UI
 		public UIManager(jcConsole console,NewMessageProcessor nmn)
 		{
 			_console = console;			
-			nmn.OnHasStarted+=new OnStart(newMail);
-			nmn.OnHasFinished+=new OnFinish(finishNewMail);
-			nmn.OnHasUpdate+=new OnClassifyedMessageUpdate(updateNewMail);
 			_nmm = nmn;
 			newMailForm = new NewMailAlertForm(this,_console);
 			newMailForm.EnabledAlert = PopupNewMailAlert;
@@ -52,6 +49,11 @@ namespace renraVia.org.jcCore.UI
 			_updater.Show();
 			_updater.Hide();
 			_updater.OnUpdate+= new DoOnUpdate(_updater_OnUpdate);
+			// Subscribed once the windows and the updater exist: the session may already be
+			// handing on mail that was waiting when the filter started.
+			nmn.OnHasStarted+=new OnStart(newMail);
+			nmn.OnHasFinished+=new OnFinish(finishNewMail);
+			nmn.OnHasUpdate+=new OnClassifyedMessageUpdate(updateNewMail);
 			checkNewVersion();
 		}
 
