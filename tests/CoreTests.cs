@@ -77,18 +77,18 @@ namespace Tests
         public void TrainingOverGoodAndJunkFoldersCompletes()
         {
             var jmc = Engine(Path.Combine(dir, "token.storage"), false);
-            Folder good = NewFolder("Good"), bad = NewFolder("Bad");
-            foreach (var m in Good) Drop(good, "colleague@example.org", m[0], m[1]);
-            foreach (var m in Junk) Drop(bad, "offers@shop.example", m[0], m[1]);
+            Folder good = NewFolder("Good", "colleague@example.org", Good), bad = NewFolder("Bad", "offers@shop.example", Junk);
             UseFolders(good, bad, good, bad);
             var tp = new TrainingProcessor(settings.Current[Settings.GOOD].GetActiveFolders(), settings.Current[Settings.BAD].GetActiveFolders(), jmc);
             FinishType? finished = null;
-            tp.OnMakeProgress += (type, current, max, currentTotal, maxTotal, folder) => { };
+            var first = (max: -1, total: -1);
+            tp.OnMakeProgress += (type, current, max, currentTotal, maxTotal, folder) => { if (first.max < 0) first = (max, maxTotal); };
             tp.OnHasFinished += type => finished = type;
             tp.start();
             Wait(() => finished != null, "the training");
 
             Assert.Equal(FinishType.TRAINING_COMPLETED, finished);
+            Assert.Equal((3, 12), first);                     // the folder's mail, and both folders twice (BNR)
             Assert.False(tp.IsRunning);
             Assert.Equal(3, jmc.GoodMessagesCount);
             Assert.Equal(3, jmc.JunkMessagesCount);
@@ -117,6 +117,21 @@ namespace Tests
             var copy = (Settings)read.Clone();
             copy[Settings.GOOD].clear();
             Assert.Single(read[Settings.GOOD].GetFolders());
+        }
+
+        [Fact]
+        public void MailWaitingInTheInboxAtTheStartIsHandled()
+        {
+            WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
+            {
+                Wait(() => handled == 2, "the waiting mail");
+                Assert.True(Holds(junk, JunkSubject));
+                Assert.True(Holds(inbox, Good[0][0]));
+            }, inbox =>
+            {
+                Drop(inbox, "offers@shop.example", JunkSubject, JunkBody);
+                Drop(inbox, "colleague@example.org", Good[0][0], Good[0][1]);
+            });
         }
 
         [Fact]
@@ -189,6 +204,8 @@ namespace Tests
                 Assert.DoesNotContain(wrong, c => c.Subject == Good[0][0]);
                 Assert.True(errors >= 1);
                 Assert.True(Holds(review, JunkSubject));                          // a copy for review
+                ((BlockListManager)Field(con, "_blockListManager")).Black.AddContact("offers@shop.example");
+                Assert.Equal(BlockListType.BLOCK, jmc.classifyMessage(Mail("offers@shop.example", JunkSubject, JunkBody), ClassifyMethod.FULL).IsInBlockList);
             });
         }
 

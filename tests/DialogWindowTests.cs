@@ -181,6 +181,24 @@ namespace Tests
         });
 
         [Fact]
+        public void ACancelledDatabaseChangeKeepsTheDatabaseAndTheFilterRunning() => Run((con, jmc, inbox) =>
+        {
+            string before = jmc.DatabaseInstance;
+            var check = Script(
+                ("Database Information", Press("Change...")),
+                ("Open Database", f => { Find<ComboBox>(f).SelectedItem = "RENRAVIA"; Click(f, "OK"); }),
+                ("Open RenraVia database", Press("Cancel")),
+                ("MessageBoxForm", Press("OK")),   // "The database was not changed."
+                ("Database Information", Press("Close")));
+            con.showDatabaseInfo();
+            check();
+            Assert.Equal(before, jmc.DatabaseInstance);
+            Drop(inbox, "colleague@example.org", Good[0][0], Good[0][1]);
+            con.CheckNewMessages();
+            Wait(() => handled == 1, "the new mail");
+        });
+
+        [Fact]
         public void StatisticsShowTheNewMailAndResetClearsIt() => Run((con, jmc, inbox) =>
         {
             float start = con.StatisticManager.search(1).Count;   // the statistics file outlives each console

@@ -127,18 +127,22 @@ namespace Tests
             return nmm;
         }
 
-        protected Folder NewFolder(string name)
+        // A folder of the test's own, holding these mails (subject, body) from that sender before the session first sees it.
+        protected Folder NewFolder(string name, string from = null, params string[][] mails)
         {
-            Directory.CreateDirectory(Path.Combine(storeDir, id + "-" + name));
+            string d = Directory.CreateDirectory(Path.Combine(storeDir, id + "-" + name)).FullName;
+            foreach (var m in mails) DropIn(d, from, m[0], m[1]);
             return session["\\\\" + storeName + "\\" + id + "-" + name];
         }
 
         protected string DirOf(Folder f) { return Path.Combine(storeDir, f.Name); }
 
         // A mail arrives whole, as in a mail store: written under another name, then moved in.
-        protected void Drop(Folder f, string from, string subject, string body)
+        protected void Drop(Folder f, string from, string subject, string body) { DropIn(DirOf(f), from, subject, body); }
+
+        static void DropIn(string dir, string from, string subject, string body)
         {
-            string file = Path.Combine(DirOf(f), Guid.NewGuid().ToString());
+            string file = Path.Combine(dir, Guid.NewGuid().ToString());
             File.WriteAllText(file, "From: " + from + "\r\nTo: me@example.org\r\nSubject: " + subject + "\r\nDate: " + DateTime.Now.ToString("r") + "\r\n\r\n" + body + "\r\n");
             File.Move(file, file + ".eml");
         }
@@ -205,8 +209,9 @@ namespace Tests
 
         // jcConsole on parts built as jcFactory builds them, with its registry settings pointing at a trained
         // token file and an installed flag, so no wizard opens, pop-ups off and recovering asking (the default) before
-        // it trusts a sender; the previous registry values come back after.
-        protected void WithConsole(Action<jcConsole, JunkMessagesController, CommandProcessor, NewMessageProcessor, Folder, Folder> test)
+        // it trusts a sender; the previous registry values come back after. beforeStart gets the inbox before the console starts.
+        protected void WithConsole(Action<jcConsole, JunkMessagesController, CommandProcessor, NewMessageProcessor, Folder, Folder> test,
+                                   Action<Folder> beforeStart = null)
         {
             string token = Path.Combine(dir, "token.storage");
             Engine(token, true);
@@ -234,6 +239,7 @@ namespace Tests
             try
             {
                 foreach (var v in values) v.Item1.SetValue(v.Item2, v.Item3);
+                if (beforeStart != null) beforeStart(inbox);
                 console = new jcConsole(connection, session, jmc, nmm, settings, lists, cmd, stm);
                 test(console, jmc, cmd, nmm, inbox, junk);
             }

@@ -64,5 +64,36 @@ namespace Tests
             Assert.True(done.Wait(10000));
             Assert.Equal(6, sum);
         }
+
+        // newWork's interrupt may land while the loop recovers from a failed item: the worker goes on.
+        [Fact]
+        public void AWorkerInterruptedWhileRecoveringFromAFailureGoesOnWorking()
+        {
+            var queue = new WorkQueue("recovering");
+            var thread = (Thread)typeof(Worker).GetField("worker", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(queue);
+            var inItem = new ManualResetEventSlim();
+            var fail = new ManualResetEventSlim();
+            var later = new ManualResetEventSlim();
+            bool thrown = false;
+            queue.OnWork += (remaining, item) =>
+            {
+                if ((string)item == "later") { later.Set(); return; }
+                inItem.Set();
+                fail.Wait();
+                thrown = true;
+                throw new ApplicationException("the item failed");
+            };
+            queue.Enqueue("first");
+            Assert.True(inItem.Wait(10000));
+            lock (queue)                                    // the status lock, which the recovery takes
+            {
+                fail.Set();
+                var until = DateTime.Now.AddSeconds(10);
+                while (!(thrown && (thread.ThreadState & ThreadState.WaitSleepJoin) != 0) && DateTime.Now < until) Thread.Sleep(1);
+                thread.Interrupt();                         // as newWork interrupts a worker that is not running
+            }
+            queue.Enqueue("later");
+            Assert.True(later.Wait(10000));
+        }
     }
 }
