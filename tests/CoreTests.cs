@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
@@ -150,7 +149,7 @@ namespace Tests
                 lock (jmc)                                    // holds the run at its first message
                 {
                     con.learnAI(false, false);
-                    var tp = (TrainingProcessor)typeof(jcConsole).GetField("_trainProcessor", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(con);
+                    var tp = (TrainingProcessor)Field(con, "_trainProcessor");
                     tp.OnHasFinished += type => finished = type;
                     tp.cancel();                              // what LearnProgress's Cancel does
                 }

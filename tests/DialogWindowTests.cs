@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using _veltavo.org.messaging;
@@ -225,7 +224,7 @@ namespace Tests
         public void SettingsEditCopiesThatReplaceTheConsolesOnOk() => Run((con, jmc, inbox) =>
         {
             Folder good = NewFolder("Good");
-            var lists = (BlockListManager)typeof(jcConsole).GetField("_blockListManager", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(con);
+            var lists = (BlockListManager)Field(con, "_blockListManager");
             Settings original = settings.Current;
             BlockList white = lists.White, black = lists.Black;
             Action<Form, int, string> addSender = (f, tab, address) =>

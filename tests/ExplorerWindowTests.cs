@@ -37,7 +37,7 @@ namespace Tests
         static ListViewItem Row(Form f, string subject) { return Rows(f).Single(i => Subject(i) == subject); }
 
         // The console scans the inbox and opens the explorer, listing the mail found once it is all processed.
-        NewMailExplorerForm Open(jcConsole con, NewMessageProcessor nmm, int rows)
+        NewMailExplorerForm Open(jcConsole con, int rows)
         {
             con.CheckNewMessages();
             con.showInboxExplorer();
@@ -74,7 +74,7 @@ namespace Tests
         {
             Drop(inbox, Sender, Mine, Good[0][1]);
             Drop(inbox, Spammer, JunkSubject, JunkBody);
-            NewMailExplorerForm f = Open(con, nmm, 2);
+            NewMailExplorerForm f = Open(con, 2);
             Assert.Equal("Good", Row(f, Mine).Group.Name);
             Assert.Contains(Row(f, JunkSubject).Group.Name, new[] { "Junk", "PossibleJunk" });
             Click(f, "Close");
@@ -88,7 +88,7 @@ namespace Tests
         public void DeleteJunkLearnsBlocksAndMovesTheMailToTheJunkFolder() => WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
         {
             Drop(inbox, Sender, Mine, Good[0][1]);
-            NewMailExplorerForm f = Open(con, nmm, 1);
+            NewMailExplorerForm f = Open(con, 1);
             Click(f, "DeleteJunk", Mine);
             ListViewItem row = Row(f, Mine);
             Assert.Equal(mood.Bad, jmc.IsMessageTrained(MailOf(row)));
@@ -101,7 +101,7 @@ namespace Tests
         public void NotJunkLearnsGoodMovesBackToTheInboxAndTrustsTheSenderOnYes() => WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
         {
             Drop(inbox, Spammer, JunkSubject, JunkBody);
-            NewMailExplorerForm f = Open(con, nmm, 1);
+            NewMailExplorerForm f = Open(con, 1);
             Assert.True(Holds(junk, JunkSubject));
             Answer("RenraVia Contacts", DialogResult.Yes);    // "add to your trusted contacts?"
             Click(f, "NotJunk", JunkSubject);
@@ -117,7 +117,7 @@ namespace Tests
         {
             Drop(inbox, Sender, Mine, Good[0][1]);
             Drop(inbox, Sender, Good[1][0], Good[1][1]);
-            NewMailExplorerForm f = Open(con, nmm, 2);
+            NewMailExplorerForm f = Open(con, 2);
             int good = jmc.GoodMessagesCount, bad = jmc.JunkMessagesCount;
             Click(f, "DeleteOnly", Mine);
             Assert.Equal(new[] { Good[1][0] }, Rows(f).Select(Subject));
@@ -130,7 +130,7 @@ namespace Tests
         public void BlockingThenTrustingASenderMovesItBetweenTheLists() => WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
         {
             Drop(inbox, Sender, Mine, Good[0][1]);
-            NewMailExplorerForm f = Open(con, nmm, 1);
+            NewMailExplorerForm f = Open(con, 1);
             ListViewItem row = Row(f, Mine);
             var lists = (BlockListManager)Field(con, "_blockListManager");
             Message m = MailOf(row);
@@ -150,7 +150,7 @@ namespace Tests
         {
             Drop(inbox, Sender, Mine, Good[0][1]);
             Drop(inbox, Spammer, JunkSubject, JunkBody);
-            NewMailExplorerForm f = Open(con, nmm, 2);
+            NewMailExplorerForm f = Open(con, 2);
             Click(f, "ClearJunk");
             Assert.Equal(new[] { Mine }, Rows(f).Select(Subject));
             Click(f, "ClearAll");
@@ -162,7 +162,7 @@ namespace Tests
         [Fact]
         public void ReadingPaneToolsTurnTheSplitterAndResetWindowsRestoresTheDefault() => WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
         {
-            NewMailExplorerForm f = Open(con, nmm, 0);
+            NewMailExplorerForm f = Open(con, 0);
             var split = (SplitContainer)Field(f, "splitContainer1");
             Click(f, "Horizontal");
             Assert.Equal(Orientation.Horizontal, split.Orientation);
@@ -179,7 +179,7 @@ namespace Tests
         public void OpenReplyReplyAllAndForwardOpenTheHostsMailWindows() => WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
         {
             Drop(inbox, Sender, Mine, Good[0][1]);
-            NewMailExplorerForm f = Open(con, nmm, 1);
+            NewMailExplorerForm f = Open(con, 1);
             foreach (var k in new[] { Tuple.Create("OpenMessage", "", Sender), Tuple.Create("ReplyMessage", "RE: ", Sender),
                                       Tuple.Create("ReplyAll", "RE: ", "me@example.org"), Tuple.Create("ForwardMessage", "FW: ", "") })
             {
@@ -196,7 +196,7 @@ namespace Tests
         public void MarkReadMarkUnreadAndFlagChangeTheMailAndItsRow() => WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
         {
             Drop(inbox, Sender, Mine, Good[0][1]);
-            NewMailExplorerForm f = Open(con, nmm, 1);
+            NewMailExplorerForm f = Open(con, 1);
             ListViewItem row = Row(f, Mine);
             Message m = MailOf(row);
             Click(f, "MarkRead", Mine);
@@ -216,7 +216,7 @@ namespace Tests
         public void AnalyzeOpensTheAnalysisAndRecalculateShowsTheNewProbability() => WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
         {
             Drop(inbox, Sender, Mine, Good[0][1]);
-            NewMailExplorerForm f = Open(con, nmm, 1);
+            NewMailExplorerForm f = Open(con, 1);
             int open = Application.OpenForms.OfType<ClassifyerForm>().Count(x => x.Visible);
             Click(f, "AnalyzeMessage", Mine);
             Assert.Equal(open + 1, Application.OpenForms.OfType<ClassifyerForm>().Count(x => x.Visible));
@@ -236,7 +236,7 @@ namespace Tests
         {
             var worker = (LoopWorker)Field(session, "_worker");
             worker.CycleCount = 0;              // no rescans for 20 s after a scan: only the click may find the mail
-            NewMailExplorerForm f = Open(con, nmm, 0);
+            NewMailExplorerForm f = Open(con, 0);
             Wait(() => !worker.IsInProgress, "the first scan");
             Drop(inbox, Sender, Mine, Good[0][1]);
             Click(f, "CheckNewMail");

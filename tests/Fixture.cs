@@ -107,7 +107,7 @@ namespace Tests
 
         static bool Asleep(Worker w) { return (((Thread)Field(w, "worker", typeof(Worker))).ThreadState & ThreadState.WaitSleepJoin) != 0; }
 
-        protected static object Field(object o, string name, Type type = null)
+        internal static object Field(object o, string name, Type type = null)
         {
             return (type ?? o.GetType()).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
         }

@@ -70,7 +70,7 @@ namespace Tests
         public void AWorkerInterruptedWhileRecoveringFromAFailureGoesOnWorking()
         {
             var queue = new WorkQueue("recovering");
-            var thread = (Thread)typeof(Worker).GetField("worker", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(queue);
+            var thread = (Thread)Fixture.Field(queue, "worker", typeof(Worker));
             var inItem = new ManualResetEventSlim();
             var fail = new ManualResetEventSlim();
             var later = new ManualResetEventSlim();
