@@ -3,6 +3,7 @@ using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using _veltavo.org.messaging;
 using _veltavo.org.messaging.Providers.Outlook;
 using Xunit;
@@ -106,6 +107,89 @@ namespace Tests
             File.WriteAllText(Path.Combine(storeDir, "Contacts", id + ".vcf"),
                 "BEGIN:VCARD\r\nVERSION:3.0\r\nFN:Bob\r\nEMAIL;TYPE=INTERNET:bob" + id + "@example.org\r\nEND:VCARD\r\n");
             Assert.Contains("bob" + id + "@example.org", Session().getContactsEmails().Cast<string>());
+        }
+
+        [Fact]
+        public void ASessionStorageThatCannotBeReadFailsTheStart()
+        {
+            File.WriteAllText(Path.Combine(temp, "broken.db"), "not a storage");
+            Assert.ThrowsAny<Exception>(() => Session("broken.db"));
+        }
+
+        // What the provider meets beside what it looks for: a mail among the contacts, a contact card among mail, an
+        // empty folder, a null entry in the inbox list.
+        void Card(string folder, string name)
+        {
+            File.WriteAllText(Path.Combine(storeDir, folder, name + ".vcf"),
+                "BEGIN:VCARD\r\nVERSION:3.0\r\nFN:" + name + "\r\nEMAIL;TYPE=INTERNET:" + name + "@example.org\r\nEND:VCARD\r\n");
+            Thread.Sleep(50);                                           // items are listed in the order they came
+        }
+
+        [Fact]
+        public void AContactsFolderHoldingAMailStillGivesTheLaterContacts()
+        {
+            string mail = Drop("Contacts", "not a contact");
+            Thread.Sleep(50);
+            try
+            {
+                Card("Contacts", "carol" + id);
+                Assert.Contains("carol" + id + "@example.org", Session().getContactsEmails().Cast<string>());
+            }
+            finally { File.Delete(mail); }
+        }
+
+        [Fact]
+        public void TheInboxThatIsLoggedScansWhenEmptyOrStartingWithAContact()
+        {
+            Directory.CreateDirectory(Path.Combine(storeDir, "Jane" + id));
+            Folder inbox = Session()["\\\\" + store + "\\Jane" + id];
+            inbox.FullName = @"\\Jane Doe\Inbox";                        // the inbox name the scan logs the items of
+            Assert.Empty(Scan(inbox));
+            Card("Jane" + id, "dave" + id);
+            Drop("Jane" + id, "after the card");
+            Assert.Equal(new[] { "after the card" }, Scan(inbox).Cast<Message>().Select(m => m.Subject));
+        }
+
+        class Inboxes : IFolderManager
+        {
+            public IList List;
+            public bool isFolderInList(string folder, string list) { return false; }
+            public IList getInboxFolders() { return List; }
+        }
+
+        [Fact]
+        public void TheSessionsScanSkipsANullEntryInTheInboxList()
+        {
+            Drop("Null" + id, "behind a null entry");
+            OutlookSession s = Session();
+            s.setSettingManager(new Inboxes { List = new ArrayList { null, s["\\\\" + store + "\\Null" + id] } });
+            var found = new ManualResetEventSlim();
+            s.OnNewMail += (folder, m) => { if (m.Subject == "behind a null entry") found.Set(); };
+            s.Resume();
+            Assert.True(found.Wait(TimeSpan.FromSeconds(120)));
+        }
+
+        static TreeNode Node(TreeNodeCollection nodes, string name)
+        {
+            return nodes.Cast<TreeNode>().Select(n => n.Text == name ? n : Node(n.Nodes, name)).FirstOrDefault(n => n != null);
+        }
+
+        [Fact]
+        public void ASelectionWithAContactGivesItsMail()
+        {
+            Drop("Sel" + id, "selected mail");
+            Card("Sel" + id, "erin" + id);
+            OutlookSession s = Session();
+            var app = new OutlookApp();
+            app.ActiveExplorer().Dispose();                             // a new window, showing today's folders
+            using (var explorer = app.ActiveExplorer())
+            {
+                explorer.Show();
+                var tree = (TreeView)Fixture.Field(explorer, "_tree");
+                tree.SelectedNode = Node(tree.Nodes, "Sel" + id);
+                foreach (ListViewItem row in ((ListView)Fixture.Field(explorer, "_list")).Items) row.Selected = true;
+                Assert.Equal(new[] { "selected mail" }, s.getSelected().Cast<Message>().Select(m => m.Subject));
+            }
         }
     }
 }

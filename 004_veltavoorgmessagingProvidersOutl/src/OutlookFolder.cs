@@ -131,17 +131,21 @@ namespace _veltavo.org.messaging.Providers.Outlook
 			if (FullName.Equals(@"\\Jane Doe\Inbox"))
 			{
 				isInboxFolder = true;
-				msg1 = (MailItem)_folder.Items.GetFirst();
-				 String subject = msg1.Subject;
-				DateTime rectime = msg1.ReceivedTime;
-				DateTime creation = msg1.CreationTime;
-			    msg1  = (MailItem)_folder.Items.GetLast();
-			    subject = msg1.Subject;
-			    rectime = msg1.ReceivedTime;
-			    creation = msg1.CreationTime;
-				string desc = _folder.Description;
+				// An empty inbox, or a first or last item that is not mail, is not logged here.
+				if (_folder.Items.GetFirst() is MailItem && _folder.Items.GetLast() is MailItem)
+				{
+					msg1 = (MailItem)_folder.Items.GetFirst();
+					 String subject = msg1.Subject;
+					DateTime rectime = msg1.ReceivedTime;
+					DateTime creation = msg1.CreationTime;
+				    msg1  = (MailItem)_folder.Items.GetLast();
+				    subject = msg1.Subject;
+				    rectime = msg1.ReceivedTime;
+				    creation = msg1.CreationTime;
+					string desc = _folder.Description;
 
-            logInbox.logText("Last Item " + subject + " " + rectime.ToString(timeformat2) + " created=" + creation.ToString(timeformat2));
+	            logInbox.logText("Last Item " + subject + " " + rectime.ToString(timeformat2) + " created=" + creation.ToString(timeformat2));
+				}
 			}
 
             string filter = "[CreationTime] >= \"" + MinDate.Subtract(timeSpan).ToString(timeformat) + "\" " ;

@@ -59,8 +59,8 @@ namespace _veltavo.org.messaging.Providers.Outlook {
         [NonSerialized] internal Perst.Index dbIndex;        
 
         /// <summary>
-        /// Returns false instead of throwing when the database cannot be opened; the caller in init
-        /// ignores the result, so db and dbIndex may stay unusable.
+        /// Returns false instead of throwing when the database cannot be opened; init then throws,
+        /// since no folder can be looked up without dbIndex.
         /// </summary>
         private bool openDB(string dbName) {
             bool retval = true;
@@ -183,7 +183,8 @@ namespace _veltavo.org.messaging.Providers.Outlook {
             _folderCach = new System.Collections.Hashtable();
             log("Session storage");
             db = Perst.StorageFactory.Instance.CreateStorage();
-            openDB(dbName);
+            if (!openDB(dbName))
+                throw new Exception("Session storage " + dbName + " cannot be opened");
         }
 
         public OutlookExplorer Explorer {
@@ -225,8 +226,9 @@ namespace _veltavo.org.messaging.Providers.Outlook {
         }
 
         /// <summary>
-        /// Only the Email1 to Email3 addresses are read; null values or those of 2 characters or
-        /// fewer are skipped, and duplicates across contacts are added once.
+        /// Only the Email1 to Email3 addresses of contact items are read (other items, such as
+        /// distribution lists, are skipped); null values or those of 2 characters or fewer are
+        /// skipped, and duplicates across contacts are added once.
         /// </summary>
         public override IList getContactsEmails() {
 			ArrayList resList = new ArrayList();
@@ -234,8 +236,9 @@ namespace _veltavo.org.messaging.Providers.Outlook {
             Outlook.MAPIFolder contacts = _session.GetDefaultFolder(Outlook.OlDefaultFolders.olFolderContacts);
 			// An exception ends the loop, but the addresses gathered so far are still returned.
 			try {
-                foreach (Outlook.ContactItem contact in contacts.Items) {
-                    Outlook.ContactItem ci = (Outlook.ContactItem)contact;
+                foreach (object contact in contacts.Items) {
+                    Outlook.ContactItem ci = contact as Outlook.ContactItem;
+                    if (ci == null) continue;
                     string email = ci.Email1Address;
                     if (email!=null && email.Length > 2 && !resList.Contains(email))
                     resList.Add(email);
@@ -414,7 +417,7 @@ namespace _veltavo.org.messaging.Providers.Outlook {
             log("Session : processNewMail" + Settings.getInboxFolders().ToString());
             ArrayList processed = new ArrayList();
             foreach (Folder folder in Settings.getInboxFolders()) {
-                log("Session : scan Folder :" + folder.ToString());
+                log("Session : scan Folder :" + folder);
                 if (folder != null && !(folder is GhostFolder)) {
                     processed.AddRange(folder.scanForNewMessages(new Folder.NewMailFeedback(this.notifyClientsForMessage)));
                 }
@@ -489,9 +492,9 @@ namespace _veltavo.org.messaging.Providers.Outlook {
 			if (explorer != null) {
 				Outlook.Selection selection = explorer.Selection;
 				items = new ArrayList();
-				// The loop casts every selected item to MailItem, so a non-mail item in the
-				// selection throws.
-				foreach (Outlook.MailItem mailItem in selection) {
+				// Items other than mail (meeting requests, contacts) are left out of the list.
+				foreach (object mailItem in selection) {
+					if (!(mailItem is Outlook.MailItem)) continue;
 					Message item = new OutlookMessage(mailItem, toFolder(explorer.CurrentFolder));
 					if (feedBack != null) feedBack(item);
 					items.Add(item);
