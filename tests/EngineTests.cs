@@ -1,13 +1,20 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using _veltavo.org.messaging;
 using renraVia.org.JMController;
+using renraVia.org.JMController.analysing;
 using renraVia.org.JMController.blockList;
 using renraVia.org.JMController.classifying;
 using renraVia.org.JMController.compute;
 using renraVia.org.JMController.database;
+using renraVia.org.JMController.database.renravia;
+using renraVia.org.JMController.features;
 using Xunit;
+using Message = _veltavo.org.messaging.Message;
 
 namespace Tests
 {
@@ -52,7 +59,7 @@ namespace Tests
 
         public void Dispose()
         {
-            connection.Close();
+            if (connection != null) connection.Close();
             Directory.Delete(dir, true);
         }
 
@@ -196,6 +203,101 @@ namespace Tests
             jmc.UseBNR = true;
             var tokens = jmc.classifyMessage(GoodLike(), ClassifyMethod.FULL).Result.AllTokens.GetListOrderedClassifyers().Cast<classifyer>();
             Assert.Contains(tokens, t => t.Type == TokenType.BNR);
+        }
+
+        [Fact]
+        public void AnOutdatedDatabaseRebuiltOnYesIsOpen()
+        {
+            Open();
+            connection.SetGlobalProperty("***VERSION***", "5.0.0.0");
+            connection.Close();
+            connection = new JCConnection();
+            var states = new List<JCConnectionState>();
+            connection.OnConnectionStateChanged += states.Add;
+            var timer = new Timer { Interval = 50 };    // answers "is obsolete! Do you want to overrite it ?"
+            timer.Tick += (o, e) =>
+            {
+                var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+                if (box != null) { timer.Stop(); box.Controls.OfType<Button>().First(b => b.Text == "Yes").PerformClick(); }
+            };
+            timer.Start();
+            Assert.True(connection.open(new ConnectionInfo("RENRAVIA", Path.Combine(dir, "token.storage")), false, false));
+            timer.Dispose();
+            Assert.Equal(JCConnectionState.OK, states.Last());
+            Assert.True(connection.IsDatabaseValid);
+        }
+
+        [Fact]
+        public void TokensKeepTheirIdentityAndHashes()
+        {
+            // stored and read back, a token is found among equal tokens made afresh
+            string file = Path.Combine(dir, "kept.storage");
+            var storage = Perst.StorageFactory.Instance.CreateStorage();
+            storage.Open(file, 0);
+            storage.Root = new Kept { Token = new msgToken("cheap", messagePart.BODY) };
+            storage.Close();
+            storage.Open(file, 0);
+            var table = new Hashtable { { new msgToken("cheap", messagePart.BODY), 1 } };
+            Assert.True(table.ContainsKey(((Kept)storage.Root).Token));
+            storage.Close();
+
+            // a name cut to 48 characters hashes and identifies as that name
+            var cut = new msgToken(new string('a', 60), messagePart.BODY);
+            Assert.NotEqual(0, cut.GetHash64());                    // read, so kept
+            Assert.Equal(50, cut.IdentifyerName.Length);
+            cut.trancateNameTo48();
+            var short48 = new msgToken(new string('a', 48), messagePart.BODY);
+            Assert.Equal(short48.GetHash64(), cut.GetHash64());
+            Assert.Equal(short48.IdentifyerName, cut.IdentifyerName);
+        }
+        class Kept : Perst.Persistent { public classifyer Token; }
+
+        [Fact]
+        public void FeatureConditionsAndMatchersCompareAsConfigured()
+        {
+            var word = new ContainsWord("in");
+            word.CaseSensitive = false;
+            Assert.True(word.doesMatch("Go In now"));
+            Assert.True(word.Clone("now").doesMatch("go in NOW"));
+            word.condition = "go";
+            Assert.True(word.doesMatch("Go in now"));
+            bool? found = null;
+            var search = new System.Threading.Thread(() => found = new ContainsWord("").doesMatch("abc")) { IsBackground = true };
+            search.Start();
+            Assert.True(search.Join(TimeSpan.FromSeconds(Patience)), "an empty whole word never ends its search");
+            Assert.False(found);
+
+            Assert.Equal(new SubjectMatcher(new ContainsWord("x")), new SubjectMatcher(new ContainsWord("x")));
+            Assert.NotEqual(new SubjectMatcher(new ContainsWord("x")), new SubjectMatcher(new ContainsWord("y")));
+        }
+        const int Patience = 120;
+
+        [Fact]
+        public void LinkCountIsTheLinksInTheBody()
+        {
+            var parser = new HRefParser(new featureEarlyPropabState("Strong"));
+            Func<string, string[]> features = body => parser.parse(body, true, null).OfType<spamFeature>().Select(f => f.Name).ToArray();
+            Assert.Empty(features("see http://a.example.com/x and http://b.example.org/y, 100%"));
+            Assert.Contains("URLCOUNT_2_HREF", features("http://a.example.com/ http://b.example.org/ http://c.example.net/ 100%"));
+            Assert.Contains("SINGLE_HREF_ONLY", features("http://www.example.com"));
+        }
+
+        [Fact]
+        public void UsersOfARenraViaDatabaseLieBelowItsBasePath()
+        {
+            var db = new UserDB(dir);
+            db.registerUser("ann", null);
+            db.registerUser("bob", null);
+            Assert.Equal(dir + "/bob", db.DatabaseInstance);
+            Assert.True(File.Exists(Path.Combine(dir, "bob")));
+            db.Shut();
+            Assert.Equal("/data/users", db.PathOf("/data/users/ann.jcdb"));   // a path other than the database's
+        }
+        class UserDB : RenraViaDB
+        {
+            public UserDB(string basePath) { _DBConfig = new ConnectionInfo(TYPENAME, basePath); }
+            public string PathOf(string file) { return getPathOnly(file); }
+            public void Shut() { close(); }
         }
     }
 }

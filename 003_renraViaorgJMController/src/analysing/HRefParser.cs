@@ -32,6 +32,7 @@ namespace renraVia.org.JMController.analysing
 			_classified = new ArrayList();
 			_groupDomains = new Hashtable();
 			_groupShortDomains = new Hashtable();
+			domainURL = null;
 			int urlCount = 0;
 			if(data!=null)
 			{
@@ -56,9 +57,9 @@ namespace renraVia.org.JMController.analysing
 				}
 
 				// The token may still hold an unfinished link when the text ends; it is counted
-				// and registered like the others.
+				// and registered like the others. A token that found no link holds an empty text.
 				string lastURL = token.getContent();
-				if(lastURL!=null)
+				if(lastURL!=null && lastURL.Length>0)
 				{
 					urlCount++;
                     register(lastURL, HREFS);
@@ -134,7 +135,7 @@ namespace renraVia.org.JMController.analysing
 			else if(count>3)
 				_classified.Add(new spamFeature("URLCOUNT_FEW_"+type, _state.PROB85));
 			else if(count>2)
-				_classified.Add(new spamFeature("URLCOUNT_2_"+type, 0.9));
+				_classified.Add(new spamFeature("URLCOUNT_2_"+type, _state.PROB80));
 		}
 			
         private void register(string url, ArrayList HREFS)

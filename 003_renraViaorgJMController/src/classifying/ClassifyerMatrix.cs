@@ -98,9 +98,10 @@ namespace renraVia.org.JMController.classifying
 		{
 			_tokensMap.Remove(cf);
             _polaritySortedTokens.Remove(cf);	
-			// ArrayList.Remove drops only the first occurrence; later repeats stay in the ordered
-			// list.
-			_listOrdered.Remove(cf);
+			// ArrayList.Remove drops only the first occurrence, so it repeats until no repeat stays
+			// in the ordered list.
+			while (_listOrdered.Contains(cf))
+				_listOrdered.Remove(cf);
 		}
 
 		public System.Collections.IEnumerator GetEnumerator()

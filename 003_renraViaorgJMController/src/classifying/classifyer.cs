@@ -114,9 +114,11 @@ namespace renraVia.org.JMController.classifying
 		public void trancateNameTo48()
 		{
 			_name = _name.Substring(0, 48);
-			// Both caches must be reset, or the old name would stay in identity and hash. Category
-			// does not depend on the name, so it stays cached.
+			// The name caches must be reset, or the old name would stay in identity, hashes and
+			// identifyer name. Category does not depend on the name, so it stays cached.
 			_uniqeName = null;
+			_hash64 = 0;
+			_identifyerName = null;
 			_id = this.UniqeName.GetHashCode();
 		}
 		
@@ -127,6 +129,9 @@ namespace renraVia.org.JMController.classifying
 		
 		public override int GetHashCode()
 		{
+			// Serialization skips _id, so a deserialized token takes it from UniqeName again.
+			if (_id == 0)
+				_id = this.UniqeName.GetHashCode();
 			return _id;
 		}
 		

@@ -322,7 +322,7 @@ namespace renraVia.org.JMController.database
 
 		protected System.String getPathOnly(String aFullPath)
 		{
-			String path = this._DBConfig.Instance;
+			String path = aFullPath;
 			int lastDelimeter = - 1;
 			for (int i = path.Length - 1; i > 0; i--)
 			{

@@ -39,10 +39,10 @@ namespace renraVia.org.JMController.database
 
 		public override void GoodMINUS(int i)
 		{
-			// The guard only checks for a positive count, so subtracting a larger i can take it
-			// below zero.
+			// A larger i takes the count to zero, and only what was taken is stored.
 			if (_numOfGoodMsg > 0)
 			{
+				i = Math.Min(i, _numOfGoodMsg);
 				_numOfGoodMsg -= i;
 				this._db.UpdateCounter(_userID, - i, _Tgood);
 			}
@@ -62,6 +62,7 @@ namespace renraVia.org.JMController.database
 		{
 			if (_numOfBadMsg > 0)
 			{
+				i = Math.Min(i, _numOfBadMsg);
 				_numOfBadMsg -= i;
 				this._db.UpdateCounter(_userID, - i, _Tbad);
 			}

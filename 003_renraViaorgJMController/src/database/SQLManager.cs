@@ -374,7 +374,7 @@ namespace  renraVia.org.JMController.database
 		/// </summary>
 		public  bool createNewRenraViaDatabase(string restorePathFile)
 		{	
-			
+			DBCreator creator = null;
 			try
 			{
 				if(restorePathFile==null)
@@ -387,7 +387,7 @@ namespace  renraVia.org.JMController.database
 				}
 				SQLScriptManager sqlScriptManager = new SQLScriptManager(this.sqlConnection);
 				sqlScriptManager.Load(restorePathFile, SQLDatabase.REQUIRED_DATABASE_SCRIPT_VERSION);
-				DBCreator creator =new DBCreator(sqlScriptManager) ; 
+				creator =new DBCreator(sqlScriptManager) ; 
 				creator.Show();
 				creator.Refresh() ;
 				string result=	sqlScriptManager.executeCommands() ; 
@@ -398,6 +398,7 @@ namespace  renraVia.org.JMController.database
 			}
 			catch(Exception ex)
 			{
+				if (creator != null) creator.Close();
 				MessageBox.Show(ex.Message,"SQLManager - Create new RenraVia Database");
 				return false; 
 			}
@@ -423,9 +424,9 @@ namespace  renraVia.org.JMController.database
 		public int GetNewUser(string userName)
 		{
 			int result=-1;
-			this.sqlNewUser.Parameters["@username"].Value=userName; 
 			lock(this.sqlConnection)
 			{
+				this.sqlNewUser.Parameters["@username"].Value=userName; 
 				this.sqlNewUser.ExecuteNonQuery() ;  
 				result=(int)this.sqlNewUser.Parameters["@ret"].Value;
 			}
@@ -443,10 +444,10 @@ namespace  renraVia.org.JMController.database
 			 
 			try
 			{
-				sqlLookUpInfo.Parameters ["@key"].Value=key; 
-				sqlLookUpInfo.Parameters ["@userID"].Value=userID;
 				lock(this.sqlConnection)
 				{
+					sqlLookUpInfo.Parameters ["@key"].Value=key; 
+					sqlLookUpInfo.Parameters ["@userID"].Value=userID;
 					result= (string) sqlLookUpInfo.ExecuteScalar () ; 
 				}
 			}
@@ -467,6 +468,8 @@ namespace  renraVia.org.JMController.database
 		{
 			string result=null ;
 			string oldvalue=GetProperty(key,userID);
+			// The shared command's text and values are set under the same lock that runs it.
+			lock(this.sqlConnection)
 			try
 			{
 				
@@ -505,11 +508,11 @@ namespace  renraVia.org.JMController.database
 		public mood IsMessageRegistred(int userID,string hash)
 		{
 		
-			this.sqlIsMessageRegistred.Parameters["@HashID"].Value=hash;
-			this.sqlIsMessageRegistred.Parameters["@userID"].Value=userID ; 
 			Object result=null; 
 			lock(this.sqlConnection)
 			{
+				this.sqlIsMessageRegistred.Parameters["@HashID"].Value=hash;
+				this.sqlIsMessageRegistred.Parameters["@userID"].Value=userID ; 
 			    result= this.sqlIsMessageRegistred.ExecuteScalar() ; 
 			}
             // ExecuteScalar gives null for no rows; a NULL Type column would come back as DBNull
@@ -522,24 +525,23 @@ namespace  renraVia.org.JMController.database
 		
 		public void RegisterMessageHash(int userID,string hash,int type,TokenizerType tokenizertype)
 		{
+			lock(this.sqlConnection)
+			{
 				this.sqlRegisterMessageHash.Parameters["@HashID"].Value=hash;
 				this.sqlRegisterMessageHash.Parameters["@userID"].Value=userID ; 
 				this.sqlRegisterMessageHash.Parameters["@Type"].Value=type ; 
 				this.sqlRegisterMessageHash.Parameters["@TokenLevel"].Value=(int)tokenizertype.Level ;
 				this.sqlRegisterMessageHash.Parameters["@TokenizerData"].Value=tokenizertype.AnalyzerSettingData; 
-			 
-			lock(this.sqlConnection)
-			{
 				this.sqlRegisterMessageHash.ExecuteNonQuery() ; 
 			}
 		}
 				
 		public void UnRegisterMessageHash(int userID,string hash)
 		{
-				this.sqlUnRegisterMessageHash.Parameters["@HashID"].Value=hash;
-				this.sqlUnRegisterMessageHash.Parameters["@userID"].Value=userID ;  
 			lock(this.sqlConnection)
 			{
+				this.sqlUnRegisterMessageHash.Parameters["@HashID"].Value=hash;
+				this.sqlUnRegisterMessageHash.Parameters["@userID"].Value=userID ;  
 				this.sqlUnRegisterMessageHash.ExecuteNonQuery() ; 
 			}
 		}
@@ -554,12 +556,12 @@ namespace  renraVia.org.JMController.database
 			 
 			try
 			{
-				this.sqlXMLLearn.Parameters["@data"].Value = tokens;
-				this.sqlXMLLearn.Parameters["@userID"].Value = userID ;
-				this.sqlXMLLearn.Parameters["@value"].Value = aValue;
-				this.sqlXMLLearn.Parameters["@mood"].Value = mood ;
 				lock(this.sqlConnection)
 				{
+					this.sqlXMLLearn.Parameters["@data"].Value = tokens;
+					this.sqlXMLLearn.Parameters["@userID"].Value = userID ;
+					this.sqlXMLLearn.Parameters["@value"].Value = aValue;
+					this.sqlXMLLearn.Parameters["@mood"].Value = mood ;
 					this.sqlXMLLearn.ExecuteNonQuery() ; 
 				}
 			}

@@ -58,13 +58,13 @@ namespace renraVia.org.JMController.database
 		}
 		
 		/// <summary>
-		/// The guard checks only that the count is above zero, not that it is at least i.
+		/// The count never goes below zero.
 		/// </summary>
 		public virtual void GoodMINUS(int i)
 		{
 			if (_numOfGoodMsg > 0)
 			{
-				_numOfGoodMsg = _numOfGoodMsg - i;
+				_numOfGoodMsg = Math.Max(0, _numOfGoodMsg - i);
 				Modify();
 			}
 		}
@@ -82,7 +82,7 @@ namespace renraVia.org.JMController.database
 		{
 			if (_numOfBadMsg > 0)
 			{
-				_numOfBadMsg = _numOfBadMsg - i;
+				_numOfBadMsg = Math.Max(0, _numOfBadMsg - i);
 				Modify();
 			}
 		}

@@ -11,7 +11,7 @@ namespace renraVia.org.JMController.features
 		{
 			set
 			{
-				_value = value;
+				_value = _isSensitive ? value : value.ToUpper();
 				_valueOrginale = value;
 			}
 			
@@ -30,6 +30,10 @@ namespace renraVia.org.JMController.features
 				if (_isSensitive)
 				{
 					_value = _valueOrginale;
+				}
+				else
+				{
+					_value = _valueOrginale.ToUpper();
 				}
 			}
 			
@@ -71,7 +75,7 @@ namespace renraVia.org.JMController.features
 				Condition cl = (Condition) MemberwiseClone();
 				cl._value = conditionValue;
 				cl._valueOrginale = conditionValue;
-				cl._isSensitive = this._isSensitive;
+				cl.CaseSensitive = this._isSensitive;
 				return cl;
 			}
 			catch(Exception e)

@@ -62,9 +62,9 @@ namespace renraVia.org.JMController.features
                 }
                 else
                 {
-                    // Resumes after the rejected hit, so overlapping occurrences beginning inside
-                    // it are not checked.
-                    left = toMatch.IndexOf(_value, left + _value.Length);
+                    // Resumes after the rejected hit (an empty value one character on, ending after
+                    // the text's end), so overlapping occurrences beginning inside it are not checked.
+                    left = left == toMatch.Length ? -1 : toMatch.IndexOf(_value, left + Math.Max(_value.Length, 1));
                 }
             }
             return result;

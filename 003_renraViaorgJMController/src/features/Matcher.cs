@@ -35,7 +35,7 @@ namespace renraVia.org.JMController.features
 		
 		public override bool Equals(System.Object o)
 		{
-			return _classifyer.Equals(o);
+			return o is Matcher && _classifyer.Equals(((Matcher) o)._classifyer);
 		}
 	}
 }

@@ -50,10 +50,13 @@ namespace renraVia.org.JMController.database.renravia
 
         public override void registerUser(System.String userName, System.Object data)
         {
+            // openDB replaces _DBConfig, so the user registered before is taken off its path to
+            // keep each user directly below the base path.
+            System.String basePath = this._DBConfig.Instance;
+            if (this._user != null && basePath.EndsWith("/" + this._user))
+                basePath = basePath.Substring(0, basePath.Length - this._user.Length - 1);
             base.registerUser(userName,data);
-            // openDB replaces _DBConfig, so each call nests the user below the path used by the
-            // previous call.
-            this.openDB(new ConnectionInfo(TYPENAME, this._DBConfig.Instance + "/" + userName));
+            this.openDB(new ConnectionInfo(TYPENAME, basePath + "/" + userName));
         }
 
         /// <summary>
