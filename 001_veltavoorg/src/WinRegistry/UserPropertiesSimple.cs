@@ -48,7 +48,10 @@ namespace _veltavo.org.WinRegistry
 			if (key64 == null)
 				return OpenKeyLocalMachine( "Software\\" + key);               
 			else
+			{
+				key64.Close();
 				return OpenKeyLocalMachine( "Software\\Wow6432Node\\" + key);               
+			}
 		}
 		public void setProperty(string name, object prop)
 		{							

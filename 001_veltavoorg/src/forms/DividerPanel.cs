@@ -115,10 +115,13 @@ namespace _veltavo.org.forms
             // gradient leaves out.
             base.OnPaintBackground (e);
             // For a panel 100 pixels high, the gradient covers rows 0 to 95 and leaves the last 4
-            // rows to the base fill.
+            // rows to the base fill; a panel 4 pixels high or less gets no gradient.
             Rectangle r = new Rectangle(0,0,this.Width,this.Height-4);
-            LinearGradientBrush myBrush = new LinearGradientBrush(r,hBegin,hEnd, LinearGradientMode.Vertical);
-            e.Graphics.FillRectangle(myBrush,r);            
+            if (r.Height > 0)
+            {
+                using (LinearGradientBrush myBrush = new LinearGradientBrush(r,hBegin,hEnd, LinearGradientMode.Vertical))
+                    e.Graphics.FillRectangle(myBrush,r);
+            }
         }
     }
 }

@@ -95,6 +95,9 @@ namespace _veltavo.org.forms
 			RectangleF rectf = new RectangleF(0, this.Height/2-this.Font.Height/2, this.Width, this.Height );
 
 			e.Graphics.DrawString(this.Text, this.Font,sb ,rectf, strFormat);
+			brush.Dispose();
+			sb.Dispose();
+			strFormat.Dispose();
 		}
 
 		private void GForm_Load(object sender, System.EventArgs e)

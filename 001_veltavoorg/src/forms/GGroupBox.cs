@@ -67,6 +67,9 @@ namespace _veltavo.org.forms
             RectangleF rXF  = new RectangleF(0, this.Height / 2 - this.Font.Height / 2, this.Width, this.Height); 
 
             e.Graphics.DrawString(this.Text, this.Font, myTextBrush, rXF, myFormat);
+            myBrush.Dispose();
+            myTextBrush.Dispose();
+            myFormat.Dispose();
             
         }
     }

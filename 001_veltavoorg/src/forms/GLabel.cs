@@ -56,6 +56,9 @@ namespace _veltavo.org.forms
 				this.Text,this.Font,
 				_Brush,new RectangleF(0, this.Height/2 - this.Font.Height/2 , this.Width,Height), 
 				StringFmt);
+			brsh.Dispose();
+			_Brush.Dispose();
+			StringFmt.Dispose();
 
 	}
 

@@ -96,6 +96,7 @@ namespace _veltavo.org.forms
                 }
                 LinearGradientBrush aBr = new LinearGradientBrush(topRect, hBegin, hEnd, LinearGradientMode.Vertical);
                 e.Graphics.FillRectangle(aBr, topRect);
+                aBr.Dispose();
                 
                 if (_header != null)
                 {
@@ -116,6 +117,8 @@ namespace _veltavo.org.forms
                     if (e != null)
                     {
                         e.Graphics.DrawString(_header, _headerHont, textBrush, drawRect, drawFormat);
+                        textBrush.Dispose();
+                        drawFormat.Dispose();
                         return;
 
                     }
@@ -135,6 +138,8 @@ namespace _veltavo.org.forms
                 LinearGradientBrush aBr = new LinearGradientBrush(fullRect, hBegin, hEnd, LinearGradientMode.Vertical);
                 Pen p  = new Pen(aBr, 2);
                 e.Graphics.DrawRectangle(p, fullRect);
+                p.Dispose();
+                aBr.Dispose();
                 
                 fullRect.Offset(3, 3);
                 fullRect.Height = fullRect.Height - 6;
@@ -144,6 +149,7 @@ namespace _veltavo.org.forms
             LinearGradientBrush br = new LinearGradientBrush(fullRect, cLeft, cRight, _gradientMode);
 
             e.Graphics.FillRectangle(br, fullRect);
+            br.Dispose();
 
             // Draw image.
             if ((_image != null) && _opacity > 0)
@@ -159,6 +165,7 @@ namespace _veltavo.org.forms
                 Region clipRegion = e.Graphics.Clip;
                 RectangleF clipBounds = e.Graphics.ClipBounds;
                 bool isClipEmpty = e.Graphics.IsClipEmpty;
+                clipRegion.Dispose();
 
                 // Skips the blend when the corner image lies outside the area being repainted.
                 if (imageRectangle.IntersectsWith(e.ClipRectangle))

@@ -12,7 +12,7 @@ namespace _veltavo.org.messaging
 			int p2= adressString.IndexOf('>');
 			try
 			{
-				while(p>-1 && p2>-1)
+				while(p>-1)
 				{
 					if(p>-1 && p2>-1)
 					{

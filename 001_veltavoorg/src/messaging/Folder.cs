@@ -51,8 +51,8 @@ namespace _veltavo.org.messaging
         }
 
         /// <summary>
-        /// Two folders are equal when their full names match; comparing with any non-Folder,
-        /// including null, throws instead of returning false.
+        /// Two folders are equal when their full names match; any non-Folder, including null,
+        /// is unequal.
         /// </summary>
         public override bool Equals(object o)
         {
@@ -64,7 +64,7 @@ namespace _veltavo.org.messaging
             }
             else
             {
-                throw new Exception("Unsupported spamWall Folder object type");
+                return false;
             }
         }
 

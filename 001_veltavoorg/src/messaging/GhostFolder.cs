@@ -21,8 +21,8 @@ namespace _veltavo.org.messaging
         override public IEnumerator GetEnumerator()
         {
 
-            // Enumeration returns null, so a foreach over this folder throws.
-            return null;
+            // A disabled folder has no messages, so a foreach over it finds none.
+            return new ArrayList().GetEnumerator();
 
         }
 

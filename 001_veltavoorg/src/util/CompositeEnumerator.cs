@@ -43,8 +43,7 @@ namespace _veltavo.org.util
 					return null;
 				_objIterator = ((IEnumerable)_obj).GetEnumerator();
 			}
-			// A null element also ends enumeration, because MoveNext treats a null Current as the
-			// end of all sequences.
+			// A null element is returned as is; MoveNext ends only when no collection is left.
 			if (bOK)
 				return _objIterator.Current;
 
@@ -72,7 +71,7 @@ namespace _veltavo.org.util
 		{
 			_current = getNext();
 
-			if (_current == null)
+			if (_obj == null)
 				return false;
 			return true;
 		}

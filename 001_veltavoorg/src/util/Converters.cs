@@ -149,22 +149,23 @@ namespace _veltavo.org.util
                 if (ENCODETYPE == 'Q')
                 {
                     StringBuilder sb = new StringBuilder();
+                    // Keeps the bytes of a character that spans several =XX escapes until it is whole.
+                    Decoder decoder = convertEncoding.GetDecoder();
+                    char[] chars = new char[2];
                     for (int ix = 0; ix < encodedtext.Length; ix++)
                     {
                         char aChar = encodedtext[ix];
-                        // =3A becomes byte 0x3A decoded by the charset; an underscore is kept as
-                        // is, not turned into a space.
+                        // =3A becomes byte 0x3A decoded by the charset; an underscore stands for
+                        // a space.
                         if (aChar == '=')
                         {
                             byte[] hex = new byte[1];
                             hex[0] = System.Convert.ToByte("" + encodedtext[++ix] + encodedtext[++ix], 16);
-                            // Each byte is decoded alone, so multibyte sequences such as UTF-8 do
-                            // not decode correctly in Q mode.
-                            sb.Append(convertEncoding.GetChars(hex));
+                            sb.Append(chars, 0, decoder.GetChars(hex, 0, 1, chars, 0));
                         }
                         else
                         {
-                            sb.Append(aChar);
+                            sb.Append(aChar == '_' ? ' ' : aChar);
                         }
                     }
 

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Text;
 using System.Security.Cryptography;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 namespace _veltavo.org.util
@@ -13,7 +14,8 @@ namespace _veltavo.org.util
 		MD5 md5 = System.Security.Cryptography.MD5.Create();
 		Encoding unicode = Encoding.Unicode;
 		RijndaelManaged RMCrypto = new RijndaelManaged();
-		BinaryFormatter binaryFormatter = new BinaryFormatter();
+		// Decrypt reads back strings alone, the one type its callers store; any other type is refused.
+		BinaryFormatter binaryFormatter = new BinaryFormatter() { Binder = new StringBinder() };
 		byte[] Key = new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
 		byte[] IV = new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
 		
@@ -85,6 +87,16 @@ namespace _veltavo.org.util
 			Stream memoryStream = new MemoryStream(data);
 			CryptoStream cryptoStream = new CryptoStream(memoryStream, RMCrypto.CreateDecryptor(Key,IV), CryptoStreamMode.Read);
 			return binaryFormatter.Deserialize(cryptoStream);
+		}
+
+		class StringBinder : SerializationBinder
+		{
+			public override Type BindToType(string assemblyName, string typeName)
+			{
+				if (typeName == typeof(string).FullName)
+					return typeof(string);
+				throw new SerializationException("Cypher cannot read type " + typeName);
+			}
 		}
 	}
 }

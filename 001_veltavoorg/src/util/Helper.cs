@@ -48,6 +48,7 @@ namespace _veltavo.org.util
                     if (p.ProcessName.ToLower().Equals(name.ToLower()))
                     {
                         p.Kill();
+                        bReturn = true;
                     }
             }
             return bReturn;  
@@ -109,17 +110,19 @@ namespace _veltavo.org.util
             {
                 // FileMode.Create makes a new file or truncates an existing one to zero length
                 // before writing.
-                System.IO.FileStream f = new System.IO.FileStream(fileName,System.IO.FileMode.Create);
-                System.IO.StreamWriter w = new System.IO.StreamWriter(f);
-                w.Write(text);
-                w.Flush();
-                w.Close();
-                f.Close();
+                using (System.IO.FileStream f = new System.IO.FileStream(fileName,System.IO.FileMode.Create))
+                using (System.IO.StreamWriter w = new System.IO.StreamWriter(f))
+                {
+                    w.Write(text);
+                    w.Flush();
+                    w.Close();
+                    f.Close();
+                }
             }
             catch(Exception ex)
             {
 
-                throw ex;
+                throw;
             }
         }
 
@@ -144,8 +147,8 @@ namespace _veltavo.org.util
                 {
                     mySB.Append(s);
                     // ReadLine strips each line ending, and every line, the last included, is then
-                    // followed by "\n" then "\r". Two lines "a" and "b" give "a\n\rb\n\r".
-                    mySB.Append("\n\r");
+                    // followed by "\r\n". Two lines "a" and "b" give "a\r\nb\r\n".
+                    mySB.Append("\r\n");
                 }
                 r.Close();
                 f.Close();
@@ -153,7 +156,7 @@ namespace _veltavo.org.util
             }
             catch(Exception ex)
             {
-                throw ex;
+                throw;
             }
             return mySB.ToString();
         }

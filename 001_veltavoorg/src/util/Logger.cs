@@ -50,6 +50,8 @@ public class Logger
 		
 	public static Logger Loging
 		{
+		// Synchronized, so two threads logging first at once make one default logger.
+		[MethodImpl(MethodImplOptions.Synchronized)]
 		get 
 			{
 			if(myLogger == null)
@@ -90,7 +92,8 @@ public class Logger
 			}
 		catch(Exception e)
 			{
-			// Failures only show a dialog, and any field not yet assigned stays null.
+			// Failures only show a dialog, and any field not yet assigned stays null; logText then
+			// writes no file.
 			MessageBox.Show(
 				"Logger Error\n"+
 					e.Message+"\n"+
@@ -118,6 +121,12 @@ public class Logger
 			form.Log(DateTime.Now.ToLongTimeString(),text);
 			}
 		
+		// A logger whose file could not be made has shown its error once and writes no file.
+		if(tw == null)
+			{
+			return;
+			}
+			
 		// Only the file write is serialized; the form call above runs outside the lock.
 		lock(this)
 			{

@@ -65,8 +65,8 @@ namespace _veltavo.org.util
             Object item=null;
             try
             {
-                // An empty queue throws InvalidOperationException, which is swallowed; one item is
-                // processed per pass.
+                // An empty queue or a handler throws InvalidOperationException, which is logged; one
+                // item is processed per pass.
                 item = queue.Dequeue();
                 // Count passed to handlers is the number remaining after this item was removed.
                 if (OnWork != null)
@@ -76,8 +76,9 @@ namespace _veltavo.org.util
             catch (ThreadInterruptedException)
             {
             }
-            catch (InvalidOperationException)
+            catch (InvalidOperationException e)
             {
+                Logger.log(Name + " WorkQueue item=" + item, e);
             }
 
             

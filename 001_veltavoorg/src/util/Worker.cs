@@ -120,6 +120,8 @@ namespace _veltavo.org.util
         {
             worker = new Thread(new ThreadStart(processingLoop));
             worker.Name = processName;
+            // A background thread, so a worker never keeps the process from ending.
+            worker.IsBackground = true;
             worker.Start();
         }
 
@@ -224,6 +226,9 @@ namespace _veltavo.org.util
                         Logger.log(Name + " Worker has nothing to do: delay=" + CycleTime);
                     }
 
+                    // PAUSING before the work is looked at, so newWork wakes the worker for any
+                    // request made after the look, whether it then pauses, idles or is suspended.
+                    Status = WorkerStatus.PAUSING;
                     ResetInterrupt();
 
                     if (!HasWorkToDo())
@@ -232,7 +237,6 @@ namespace _veltavo.org.util
                         {
                             Thread.Sleep(1);
                             Logger.log(Name + " Worker is Idle, waiting for Interrupt : delay=" + CycleTime);
-                            Status = WorkerStatus.PAUSING;
 
                             // Each wait round sleeps CycleTime ms and then restarts the loop
                             // through the same path as an interrupt; with no rounds left it goes

@@ -184,8 +184,8 @@ public class Wizard : System.Windows.Forms.Form
  				components.Dispose();
  				}
  			}
- 		// The pages are disposed even when disposing is false.
- 		if(_pages != null)
+ 		// The pages are controls, disposed only on an explicit Dispose, not by the finalizer.
+ 		if(disposing && _pages != null)
  			{
  			_pages.Dispose();
  			}

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using _veltavo.org.util;
 
 namespace _veltavo.org.Database.SQL
@@ -97,10 +98,11 @@ namespace _veltavo.org.Database.SQL
 		{
 			if(Type.Equals("CREATE") && Object.Equals("DATABASE"))
 			{
-				int pos = _script.IndexOf("ON");
+				// The file clause starts at the word ON; the blanks before it are dropped.
+				int pos = Regex.Match(_script, @"\sON\b").Index;
 				if(pos>0)
 				{
-					string sql = _script.Substring(0,pos-2);
+					string sql = _script.Substring(0,pos).TrimEnd();
 					return sql+" COLLATE Latin1_General_BIN";
 				}else
 				{

@@ -27,7 +27,7 @@ namespace _veltavo.org.util.Cache
 		public HRefEntry(string data, string data2)
 		{
 			// Entries expire seven days after construction; a set that merges into an existing
-			// entry keeps the old expiry.
+			// entry takes the new value's expiry.
 			_expire = DateTime.Now.AddDays(7.0).Ticks;
 			_data = data;
 			_data2 = data2;
@@ -84,7 +84,7 @@ namespace _veltavo.org.util.Cache
 				{
 					var entry = (HRefEntry)dbRoot.dbHREFs.Get(href);	
 					// Expired entries read as absent but stay in the index; only a later set
-					// overwrites their data.
+					// overwrites their data and expiry.
 					if (entry != null && DateTime.Now.Ticks < entry._expire)
 					{
 						// Each hit counts as an update, so reads also advance the counter toward
@@ -122,6 +122,7 @@ namespace _veltavo.org.util.Cache
 								e._data = value._data;
 							if (value._data2 != null)
 								e._data2 = value._data2;
+							e._expire = value._expire;
 							e.Modify();
 							_updateCount++;
 						}
