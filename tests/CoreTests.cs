@@ -73,6 +73,27 @@ namespace Tests
         }
 
         [Fact]
+        public void UncertainNewMailIsNotTrained()
+        {
+            var jmc = Engine(Path.Combine(dir, "token.storage"), true);
+            Folder inbox = NewFolder("Inbox"), junk = NewFolder("Junk");
+            UseFolders(inbox, junk, inbox, junk);
+            var cmd = new CommandProcessor(settings, jmc);
+            var nmm = Track(new NewMessageProcessor(null, jmc, cmd));
+            ClassifiedMessage seen = null;
+            nmm.OnHasUpdate += cm => seen = cm;
+
+            Drop(inbox, "someone@elsewhere.example", "Garden tulips", "Tulips bloom early near gardens along quiet rivers");
+            Arrive(inbox, nmm);
+            Wait(() => seen != null, "the new mail");
+
+            Assert.Equal(MessageClass.Uncertain, seen.Class);
+            Assert.NotEqual(mood.Good, jmc.IsMessageTrained(seen.Message));
+            Assert.Equal(3, jmc.GoodMessagesCount);
+            Assert.True(Holds(inbox, "Garden tulips"));
+        }
+
+        [Fact]
         public void TrainingOverGoodAndJunkFoldersCompletes()
         {
             var jmc = Engine(Path.Combine(dir, "token.storage"), false);
@@ -91,6 +112,35 @@ namespace Tests
             Assert.False(tp.IsRunning);
             Assert.Equal(3, jmc.GoodMessagesCount);
             Assert.Equal(3, jmc.JunkMessagesCount);
+        }
+
+        [Fact]
+        public void TrainingProofLearnsEveryFolderOfTheLongerList()
+        {
+            var jmc = Engine(Path.Combine(dir, "token.storage"), false);
+            Folder good = NewFolder("Good", "colleague@example.org", Good[0]);
+            var bad = Junk.Concat(new[] { new[] { JunkSubject, JunkBody } }).Select((m, i) => NewFolder("Bad" + i, "offers@shop.example", m)).ToList();
+            var tp = new TrainingProofProcessor(new System.Collections.ArrayList { good }, bad, jmc);
+            FinishType? finished = null;
+            tp.OnMakeProgress += (type, current, max, currentTotal, maxTotal, folder) => { };
+            tp.OnHasFinished += type => finished = type;
+            tp.start();
+            Wait(() => finished != null, "the training");
+
+            Assert.Equal(FinishType.TRAINING_COMPLETED, finished);
+            Assert.Equal(1, jmc.GoodMessagesCount);
+            Assert.Equal(4, jmc.JunkMessagesCount);      // one good folder, four junk folders
+        }
+
+        [Fact]
+        public void StatisticsLeftUnsavedAfterTheDatabaseClosedDoNotFailTheFinalizer()
+        {
+            var jmc = Engine(Path.Combine(dir, "token.storage"), true);
+            var stm = new StatisticManager(connection, Track(new NewMessageProcessor(null, jmc, new CommandProcessor(settings, jmc))));
+            stm.open();
+            stm.CountNewMail();
+            connection.Close();
+            typeof(StatisticManager).GetMethod("Finalize", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(stm, null);
         }
 
         [Fact]
@@ -160,6 +210,30 @@ namespace Tests
                 Drop(inbox, "colleague@example.org", "After the training", "The project meeting is on Monday.");
                 con.CheckNewMessages();
                 Wait(() => cmd.Messages.Cast<ClassifiedMessage>().Any(c => c.Subject == "After the training"), "mail after the cancelled training");
+            });
+        }
+
+        [Fact]
+        public void RetrainFromScratchDuringARunKeepsTheTrainingData()
+        {
+            WithConsole((con, jmc, cmd, nmm, inbox, junk) =>
+            {
+                Folder good = NewFolder("Good");
+                Drop(good, "colleague@example.org", "Budget review", "The budget review for the project is on Monday.");
+                settings.Current[Settings.GOOD].clear();
+                settings.Current[Settings.GOOD].addFolder(good);
+                FinishType? finished = null;
+                lock (jmc)                                    // holds the run at its first message
+                {
+                    con.learnAI(false, false);
+                    var tp = (TrainingProcessor)Field(con, "_trainProcessor");
+                    tp.OnHasFinished += type => finished = type;
+                    con.learnAI(true, false);                 // only brings the running one forward
+                    Assert.Same(tp, Field(con, "_trainProcessor"));
+                    tp.cancel();
+                }
+                Wait(() => finished != null, "the cancelled training");
+                Assert.Equal(3, jmc.JunkMessagesCount);
             });
         }
 

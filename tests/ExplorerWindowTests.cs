@@ -82,6 +82,9 @@ namespace Tests
             Assert.False(f.IsDisposed);
             con.showInboxExplorer();
             Assert.True(f.Visible);
+            var exit = new FormClosingEventArgs(CloseReason.ApplicationExitCall, false);
+            typeof(Form).GetMethod("OnFormClosing", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, new object[] { exit });
+            Assert.False(exit.Cancel);                          // an exit is not held up
         });
 
         [Fact]

@@ -147,10 +147,10 @@ namespace renraVia.org.jcCore {
             }
 
 			bool dbIsOpen = false;
-   			// Any exception from open is swallowed and counts as a failed open.
+   			// Any exception from open is logged and counts as a failed open.
    			try{
 				dbIsOpen = _connection.open( result, false, changeDB );
-            }catch(Exception){}
+            }catch(Exception ex){ Logger.log("jcConsole:openDB", ex); }
 
 			// On success the resolved string is saved twice, as the current default and under its
 			// own type's key, so switching back to that type later finds it. Statistics open only
@@ -388,17 +388,17 @@ namespace renraVia.org.jcCore {
         }
 
         /// <summary>
-        /// With fromScratch the training data is deleted first, and nothing starts if the delete
-        /// fails. A run already in progress only brings its progress window forward. Otherwise the
-        /// session is suspended and training starts over the active good and bad folders; the
-        /// finish handler resumes the session.
+        /// A run already in progress only brings its progress window forward, and its training
+        /// data is left alone. Otherwise, with fromScratch the training data is deleted first, and
+        /// nothing starts if the delete fails. Then the session is suspended and training starts
+        /// over the active good and bad folders; the finish handler resumes the session.
         /// </summary>
         public void learnAI( bool fromScratch , bool modal ){
-            if( fromScratch && ! _connection.deleteTrainingData() ) return;
             if( IsAItraining ){
                 _learnProgress.Activate();
             	return;
             }
+            if( fromScratch && ! _connection.deleteTrainingData() ) return;
 			_Session.Suspend();
 
 			// Train AI in a separate Thread	

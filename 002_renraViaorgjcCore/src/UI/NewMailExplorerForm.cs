@@ -173,6 +173,8 @@ namespace renraVia.org.jcCore.UI
 					components.Dispose();
 					this._cmdproc.OnHasUpdate-=new messaging.OnClassifyedMessageUpdate(cmdproc_OnHasUpdate);
 					this._nmm.OnHasFinished-=new messaging.OnFinish(_nmm_OnHasFinished);
+					this._nmm.OnHasUpdate-=new messaging.OnClassifyedMessageUpdate(_nmm_OnHasUpdate);
+					this._nmm.OnEnqueue-=new messaging.OnMessageUpdate(_nmm_OnEnqueue);
 				}
 			}
 			base.Dispose( disposing );
@@ -1054,9 +1056,8 @@ namespace renraVia.org.jcCore.UI
 						h.Width=(int)pos.Current;
 					}
 				}
-				// The saved size is applied as the client size, although the closing handler
-				// stores the outer size under this setting.
-				this.ClientSize=Properties.FormSettings.Default.NewMailFormSize;
+				// The saved size is the outer size, as the closing handler stores it.
+				this.Size=Properties.FormSettings.Default.NewMailFormSize;
 				this.Location=Properties.FormSettings.Default.NewMailFormLocation;
 				this.splitContainer1.Orientation=Properties.FormSettings.Default.NewMailSpliterOrientation;
 				// The split container is sized to the new client area before the splitter distance
@@ -1112,10 +1113,13 @@ namespace renraVia.org.jcCore.UI
 				Properties.FormSettings.Default.List=list;
 				Properties.FormSettings.Default.Save();
 			}
-			// The close is always cancelled and the form only hides, so this instance and its
-			// event subscriptions stay alive for ShowInvoked.
-			e.Cancel=true;
-			this.Hide();
+			// A user's close is cancelled and the form only hides, so this instance and its
+			// event subscriptions stay alive for ShowInvoked; an exit or shutdown closes it.
+			if(e.CloseReason==CloseReason.UserClosing)
+			{
+				e.Cancel=true;
+				this.Hide();
+			}
 		}
 
 		
@@ -1190,7 +1194,7 @@ namespace renraVia.org.jcCore.UI
 				foreach(ListViewItem item in listView1.Items)
 				{
 					renraVia.org.JMController.ClassifiedMessage message=(renraVia.org.JMController.ClassifiedMessage)item.Tag;
-					if(!list.Contains(message))
+					if(list==null || !list.Contains(message))
 					{
 						removeItems.Add(item);
 					}

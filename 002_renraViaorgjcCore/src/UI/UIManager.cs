@@ -225,11 +225,13 @@ namespace renraVia.org.jcCore.UI
 		public void close()
 		{
 			newMailForm.IconVisible = false;
+			newMailForm.Dispose();
 			newMailForm = null;
 			// The explorer is closed and then disposed.
 			_inboxExplorer.Close();
 			_inboxExplorer.Dispose();
 			_nmm = null;
+			_updater.Dispose();
 			_updater = null;			
 		}
 

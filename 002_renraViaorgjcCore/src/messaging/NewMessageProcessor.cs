@@ -175,8 +175,8 @@ namespace renraVia.org.jcCore.messaging {
 					StoppWatch sw = new StoppWatch();
 					sw.Start();
 				
-					// Good classes are trained as good and spam classes are deleted; any class not
-					// listed does nothing.
+					// Good classes are trained as good and spam classes are deleted; uncertain mail
+					// and any class not listed are left untrained.
 					switch(aMessage.Class){
                         case MessageClass.CERTAIN_GOOD:
                             this._cmd.LearnGood(aMessage);	
@@ -195,7 +195,6 @@ namespace renraVia.org.jcCore.messaging {
 							Logger.log(aMessage.Message.Subject+" learnd possible Junk in "+ sw.Elapsed);
 							break;
 						case MessageClass.UNSURE:
-							this._cmd.LearnGood(aMessage);	
 							Logger.log(aMessage.Message.Subject+" is uncertain. Not trained");
 							break;
 					}

@@ -219,9 +219,19 @@ namespace renraVia.org.jcCore.messaging
         }
 
 
+        /// <summary>
+        /// The connection, the files and the logger may already be finalized here, so a failed
+        /// save is dropped; an exception leaving a finalizer would end the process.
+        /// </summary>
         ~StatisticManager()
         {
-            close();
+            try
+            {
+                close();
+            }
+            catch (Exception)
+            {
+            }
         }
 
         /// <summary>
@@ -432,9 +442,9 @@ namespace renraVia.org.jcCore.messaging
                     if (s != null)
                     {
                         _initialTraining = StringToStatisticData(s);
-                        // The third field holds ticks, so Count is turned back into the snapshot's
-                        // Date; Count itself still carries that tick value.
-                        _initialTraining.Date = new DateTime((long)_initialTraining.Count);
+                        // The third field holds ticks, read whole into the snapshot's Date; Count
+                        // itself still carries that tick value as a float.
+                        _initialTraining.Date = new DateTime(long.Parse(s.Split(':')[2]));
                     }
                     else
                     {

@@ -37,9 +37,9 @@ namespace renraVia.org.jcCore.messaging
 				IEnumerator junkIt = _junkFolders.GetEnumerator();								
 				junkIt.Reset();
 				int cFinished=0;
-				// cFinished counts every failed MoveNext from either list, so the loop stops after
-				// the second failure; with equal-length lists, both fail on the same pass.
-				while(cFinished < 2)
+				// cFinished holds one bit for each list whose MoveNext has failed, so the loop stops
+				// only when both lists are done, whatever their lengths.
+				while(cFinished < 3)
 				{
 					if(goodIt.MoveNext())
 					{
@@ -51,7 +51,7 @@ namespace renraVia.org.jcCore.messaging
 					}
 					else
 					{
-						cFinished++;
+						cFinished|=1;
 					}
 					if(junkIt.MoveNext())
 					{
@@ -63,14 +63,16 @@ namespace renraVia.org.jcCore.messaging
 					} 
 					else 
 					{
-						cFinished++;
+						cFinished|=2;
 					}
 				}
 			}
 			catch (Exception e)
 			{
 				Logger.log("TrainingProofProcessor ", e);
+				cancel();
 			}
+			JMC.Commit();
 			Logger.log("Finished TrainingProofProcessor");
 		}
 	}

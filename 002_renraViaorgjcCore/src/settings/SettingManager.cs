@@ -60,7 +60,15 @@ namespace renraVia.org.jcCore.settings
                 _properties = new UserProperties(registryKey);
             }
 
-            registryKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(key, true);
+            // A user without the rights to write the machine key gets it read-only.
+            try
+            {
+                registryKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(key, true);
+            }
+            catch (System.Security.SecurityException)
+            {
+                registryKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(key);
+            }
             if (registryKey == null)
             {
                 registryKey = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(key);

@@ -146,7 +146,8 @@ namespace renraVia.org.jcCore.update {
 				// With no resolver, the parser does not fetch external DTDs or entities named in
 				// the response.
 				doc.XmlResolver=null;
-				doc.Load(objReader);
+				// Read from the stream itself, so the parser takes the encoding the notice declares.
+				doc.Load(objReader.BaseStream);
 
 				System.Xml.XmlNode renravia=doc["renravia"];
 			
