@@ -140,19 +140,20 @@ namespace _veltavo.org.util
                 
                 // FileShare.Read lets other readers open the file at the same time but refuses
                 // writers while it is open.
-                System.IO.FileStream f = new System.IO.FileStream(fileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read );
-                System.IO.StreamReader r = new System.IO.StreamReader(f);
-                string s = null;
-                while ((s = r.ReadLine()) != null)
+                using (System.IO.FileStream f = new System.IO.FileStream(fileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read ))
+                using (System.IO.StreamReader r = new System.IO.StreamReader(f))
                 {
-                    mySB.Append(s);
-                    // ReadLine strips each line ending, and every line, the last included, is then
-                    // followed by "\r\n". Two lines "a" and "b" give "a\r\nb\r\n".
-                    mySB.Append("\r\n");
+                    string s = null;
+                    while ((s = r.ReadLine()) != null)
+                    {
+                        mySB.Append(s);
+                        // ReadLine strips each line ending, and every line, the last included, is then
+                        // followed by "\r\n". Two lines "a" and "b" give "a\r\nb\r\n".
+                        mySB.Append("\r\n");
+                    }
+                    r.Close();
+                    f.Close();
                 }
-                r.Close();
-                f.Close();
-                
             }
             catch(Exception ex)
             {
