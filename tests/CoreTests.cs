@@ -24,20 +24,28 @@ namespace Tests
     // store and a temp token file. Each test works in folders of its own under the store's first store.
     public class CoreTests : Fixture
     {
-        [Fact]
-        public void NewJunkMailIsClassifiedLearnedAndMovedToTheJunkFolder()
+        // A mail dropped into an inbox of its own and handled by a NewMessageProcessor over a trained engine.
+        ClassifiedMessage HandleNewMail(string from, string subject, string body,
+            out JunkMessagesController jmc, out CommandProcessor cmd, out Folder inbox, out Folder junk)
         {
-            var jmc = Engine(Path.Combine(dir, "token.storage"), true);
-            Folder inbox = NewFolder("Inbox"), junk = NewFolder("Junk");
+            jmc = Engine(Path.Combine(dir, "token.storage"), true);
+            inbox = NewFolder("Inbox");
+            junk = NewFolder("Junk");
             UseFolders(inbox, junk, inbox, junk);
-            var cmd = new CommandProcessor(settings, jmc);
+            cmd = new CommandProcessor(settings, jmc);
             var nmm = Track(new NewMessageProcessor(null, jmc, cmd));
             ClassifiedMessage seen = null;
             nmm.OnHasUpdate += cm => seen = cm;
-
-            Drop(inbox, "offers@shop.example", JunkSubject, JunkBody);
+            Drop(inbox, from, subject, body);
             Arrive(inbox, nmm);
             Wait(() => seen != null, "the new mail");
+            return seen;
+        }
+
+        [Fact]
+        public void NewJunkMailIsClassifiedLearnedAndMovedToTheJunkFolder()
+        {
+            var seen = HandleNewMail("offers@shop.example", JunkSubject, JunkBody, out var jmc, out var cmd, out var inbox, out var junk);
 
             Assert.Contains(seen.Class, new[] { MessageClass.Junk, MessageClass.PossibleJunk });
             Assert.Equal(4, jmc.JunkMessagesCount);
@@ -50,16 +58,7 @@ namespace Tests
         [Fact]
         public void RecoveredMessageGoesBackToTheInboxLearnedAsGood()
         {
-            var jmc = Engine(Path.Combine(dir, "token.storage"), true);
-            Folder inbox = NewFolder("Inbox"), junk = NewFolder("Junk");
-            UseFolders(inbox, junk, inbox, junk);
-            var cmd = new CommandProcessor(settings, jmc);
-            var nmm = Track(new NewMessageProcessor(null, jmc, cmd));
-            ClassifiedMessage seen = null;
-            nmm.OnHasUpdate += cm => seen = cm;
-            Drop(inbox, "offers@shop.example", JunkSubject, JunkBody);
-            Arrive(inbox, nmm);
-            Wait(() => seen != null, "the new mail");
+            var seen = HandleNewMail("offers@shop.example", JunkSubject, JunkBody, out var jmc, out var cmd, out var inbox, out var junk);
             Assert.True(Holds(junk, JunkSubject));
 
             cmd.RecoverMessage(seen.Message);                 // as jcConsole.TreasAsGood does
@@ -75,17 +74,8 @@ namespace Tests
         [Fact]
         public void UncertainNewMailIsNotTrained()
         {
-            var jmc = Engine(Path.Combine(dir, "token.storage"), true);
-            Folder inbox = NewFolder("Inbox"), junk = NewFolder("Junk");
-            UseFolders(inbox, junk, inbox, junk);
-            var cmd = new CommandProcessor(settings, jmc);
-            var nmm = Track(new NewMessageProcessor(null, jmc, cmd));
-            ClassifiedMessage seen = null;
-            nmm.OnHasUpdate += cm => seen = cm;
-
-            Drop(inbox, "someone@elsewhere.example", "Garden tulips", "Tulips bloom early near gardens along quiet rivers");
-            Arrive(inbox, nmm);
-            Wait(() => seen != null, "the new mail");
+            var seen = HandleNewMail("someone@elsewhere.example", "Garden tulips", "Tulips bloom early near gardens along quiet rivers",
+                out var jmc, out _, out var inbox, out _);
 
             Assert.Equal(MessageClass.Uncertain, seen.Class);
             Assert.NotEqual(mood.Good, jmc.IsMessageTrained(seen.Message));
