@@ -11,12 +11,12 @@ namespace _veltavo.org.util
 		private int position;
 		private Direction direction = Direction.UP;
 		private int timeInterval = 100;
-		private event DoCounter z;
+		private event DoCounter onWork;
 		
 		public event DoCounter OnWork
 		{
-			add	{z += value;}
-			remove{ z -= value;}
+			add	{onWork += value;}
+			remove{ onWork -= value;}
 		}
 
 
@@ -82,8 +82,8 @@ namespace _veltavo.org.util
 						position = min;
 						break;
 					}
-					if(z!=null)
-						z(position);
+					if(onWork!=null)
+						onWork(position);
 
 					SleepUninterrupted(timeInterval);
 				}

@@ -22,17 +22,17 @@ public class Wizard : System.Windows.Forms.Form
 	public delegate void FinishWizard();
 	
 	/// <summary>
-	/// The synchronized accessors lock the instance while the delegate l is changed.
+	/// The synchronized accessors lock the instance while the delegate onFinish is changed.
 	/// </summary>
 	public event FinishWizard OnFinish
 		{
 		[MethodImpl(MethodImplOptions.Synchronized)]
-		add { l += value; }
+		add { onFinish += value; }
 		[MethodImpl(MethodImplOptions.Synchronized)]
-		remove { l -= value; }
+		remove { onFinish -= value; }
 		}
 	
-	private FinishWizard l;
+	private FinishWizard onFinish;
 	private System.Windows.Forms.Label labText;
 	private _veltavo.org.forms.GPanel panMiddle;
 	private _veltavo.org.forms.GPanel panBot;
@@ -373,8 +373,8 @@ public class Wizard : System.Windows.Forms.Form
 			// Finishing is detected by the button caption, not by the page index.
 			if(buNext.Text.Equals(_lastButtonName))
 				{
-                    if (l != null)
-                        l.Invoke();
+                    if (onFinish != null)
+                        onFinish.Invoke();
 				}
 			else
 				{
