@@ -14,15 +14,15 @@ namespace _veltavo.org.WinRegistry
 		{
 			_key = key;
 		}
-		public string this[string obj] 
+		public string this[string name] 
 		{
 			get 
 			{
-				return AsString(obj);
+				return AsString(name);
 			}
 			set 
 			{
-				setProperty(obj,value);
+				setProperty(name,value);
 			}
 		}
 		public static UserPropertiesSimple OpenKeyUser(string key) 
@@ -36,10 +36,10 @@ namespace _veltavo.org.WinRegistry
 		}
 		public static UserPropertiesSimple OpenKeyLocalMachine(string key) 
 		{
-			RegistryKey key2 = Registry.LocalMachine.OpenSubKey( key, true);                     
-			if( key2 == null)
-				key2 = Registry.LocalMachine.CreateSubKey( key);					      			
-			return new UserPropertiesSimple(key2);
+			RegistryKey machineKey = Registry.LocalMachine.OpenSubKey( key, true);                     
+			if( machineKey == null)
+				machineKey = Registry.LocalMachine.CreateSubKey( key);					      			
+			return new UserPropertiesSimple(machineKey);
 		}
 		public static UserPropertiesSimple OpenKeyLocalMachineSoftware(string key) 
 		{

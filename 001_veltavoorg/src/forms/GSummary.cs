@@ -114,19 +114,19 @@ namespace _veltavo.org.forms
 				}
 				else
 				{
-					string[] test = line.Split(',');
+					string[] columns = line.Split(',');
 					SizeF s;
 					
-					if(test.Length>1 && e!=null)
+					if(columns.Length>1 && e!=null)
 					{
-						string str =test[0]+" ";
+						string str =columns[0]+" ";
 						strFormat.Alignment = StringAlignment.Near;
 						s= e.Graphics.MeasureString(str, this.Font, this.Width, strFormat);
 						
 						rectf = new RectangleF(indent ,y, (int)s.Width, (int)s.Height);
 						e.Graphics.DrawString(str, this.Font,sb ,rectf, strFormat);
 						
-						str =test[1]+" ";
+						str =columns[1]+" ";
 						strFormat.Alignment = StringAlignment.Far;
 						s= e.Graphics.MeasureString(str, this.Font, this.Width, strFormat);
 						rectf = new RectangleF(this.Width-(int)s.Width, y, (int)s.Width, this.Font.Height );
@@ -134,7 +134,7 @@ namespace _veltavo.org.forms
 				   }
 					else if(e!=null)
 					{
-						string str =test[0]+" ";
+						string str =columns[0]+" ";
 						strFormat.Alignment = StringAlignment.Far;
 						s= e.Graphics.MeasureString(str, this.Font, this.Width, strFormat);
 						rectf = new RectangleF(this.Width-(int)s.Width, y, (int)s.Width, this.Font.Height );

@@ -7,8 +7,8 @@ namespace _veltavo.org.util
 	{
 		private System.Collections.ArrayList iterators;
 		private int iIterator;
-		private IEnumerator _objIterator;
-		private object _obj;
+		private IEnumerator _currentEnumerator;
+		private object _currentEnumerable;
 		private object _current;
         
 		public CompositeEnumerator()
@@ -36,16 +36,16 @@ namespace _veltavo.org.util
 			bool bOK = false;
 			// Skips empty collections: MoveNext fails, so the loop fetches the next one until an
 			// item is found or none remain.
-			while(_objIterator == null || !(bOK = _objIterator.MoveNext()))
+			while(_currentEnumerator == null || !(bOK = _currentEnumerator.MoveNext()))
 			{
-				_obj = getNextList();
-				if (_obj == null)
+				_currentEnumerable = getNextList();
+				if (_currentEnumerable == null)
 					return null;
-				_objIterator = ((IEnumerable)_obj).GetEnumerator();
+				_currentEnumerator = ((IEnumerable)_currentEnumerable).GetEnumerator();
 			}
 			// A null element is returned as is; MoveNext ends only when no collection is left.
 			if (bOK)
-				return _objIterator.Current;
+				return _currentEnumerator.Current;
 
 			return null;
 		}
@@ -54,7 +54,7 @@ namespace _veltavo.org.util
 		{	
 			get 
 			{
-				return _obj;
+				return _currentEnumerable;
 			}
 		}
 
@@ -71,7 +71,7 @@ namespace _veltavo.org.util
 		{
 			_current = getNext();
 
-			if (_obj == null)
+			if (_currentEnumerable == null)
 				return false;
 			return true;
 		}
@@ -79,7 +79,7 @@ namespace _veltavo.org.util
 		public void Reset()
 		{
 			// Leaves Current and CurrentEnumerable at their last values until the next MoveNext.
-			_objIterator = null;
+			_currentEnumerator = null;
 			iIterator = 0;
 		}		
 		#endregion

@@ -163,13 +163,13 @@ public class Wizard : System.Windows.Forms.Form
 		// points gives 1380, and divided by a width of 640 that is 2.15, so 3 lines. One more line
 		// is added per return counted by Helper.countReturns, and the total is multiplied by the
 		// font height.
-		float f = labText.Font.SizeInPoints * labText.Text.Length;
+		float txtWidth = labText.Font.SizeInPoints * labText.Text.Length;
 		int height = labText.Font.Height;
-		float d = (float)f/lbTitle.Width;
+		float division = (float)txtWidth/lbTitle.Width;
 		
 		
 		labText.Width = lbTitle.Width;
-		labText.Height = ((int)d + 1+_veltavo.org.util.Helper.countReturns(labText.Text))*height;
+		labText.Height = ((int)division + 1+_veltavo.org.util.Helper.countReturns(labText.Text))*height;
 		}
 		
  	/// <summary>
