@@ -86,7 +86,7 @@ public class Wizard : System.Windows.Forms.Form
 		// With no pages only the buttons update, and _curPage stays 0.
 		if(_pages.Count > 0)
 			{
-			WizardPage wp = ((WizardPage)_pages[0]);
+			WizardPage wp = _pages[0];
 			activatePage(wp);
 			_curPage = 0;
 			}
@@ -165,7 +165,7 @@ public class Wizard : System.Windows.Forms.Form
 		// font height.
 		float txtWidth = labText.Font.SizeInPoints * labText.Text.Length;
 		int height = labText.Font.Height;
-		float division = (float)txtWidth/lbTitle.Width;
+		float division = txtWidth/lbTitle.Width;
 		
 		
 		labText.Width = lbTitle.Width;

@@ -111,7 +111,7 @@ namespace _veltavo.org.util.Cache
 					    e = (HRefEntry)dbRoot.dbHREFs.Get(href);
 						if (e == null)
 						{
-							dbRoot.dbHREFs.Put(new Key(href),(IPersistent)value);
+							dbRoot.dbHREFs.Put(new Key(href),value);
 							_updateCount++;
 						}
 						else
