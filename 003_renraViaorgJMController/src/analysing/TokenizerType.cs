@@ -70,8 +70,7 @@ namespace renraVia.org.JMController.analysing
 
 		public TokenizerType Copy()
 		{
-			TokenizerType retVal = new TokenizerType(Level, this._analyzerType.Data);
-			return retVal;
+			return new TokenizerType(Level, this._analyzerType.Data);
 		}
 
 

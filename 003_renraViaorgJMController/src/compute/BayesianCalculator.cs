@@ -51,8 +51,7 @@ namespace renraVia.org.JMController.compute
 				}
 			}
 
-			double res = Bayesian(rich, poor);
-			return res;
+			return Bayesian(rich, poor);
 		}
 		
 		public static void test()

@@ -218,16 +218,14 @@ namespace renraVia.org.JMController.database
 
         public bool deleteTrainingData()
 		{
-			bool retVal = Database.deleteTrainingData();
-			return retVal;
+			return Database.deleteTrainingData();
 		}
 
         public bool createNewDatabase()
 		{
 			try
 			{
-				bool getVal = Database.createNewDatabase();
-				return getVal;
+				return Database.createNewDatabase();
 			}
 			catch(Exception e)
 			{
