@@ -336,7 +336,7 @@ namespace renraVia.org.JMController.database
 			if (lastDelimeter < 1)
 				return aFullPath;
 			
-			return aFullPath.Substring(0, (lastDelimeter) - (0));
+			return aFullPath.Substring(0, lastDelimeter);
 		}
 		
 		private void  InitializeComponent()

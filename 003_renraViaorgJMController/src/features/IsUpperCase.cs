@@ -35,9 +35,9 @@ namespace renraVia.org.JMController.features
 			
 			// Digits and spaces count against the ratio. With 10 characters, 9 upper gives exactly
 			// 90, which is not above 90, so it fails.
-			double br = ((double)100/(double)toMatch.Length)*(double)countUpper;
+			double upperPercent = ((double)100/toMatch.Length)*countUpper;
 			
-			return br > 90;
+			return upperPercent > 90;
 		}
 		public override Condition Clone(String conditionValue)
 		{

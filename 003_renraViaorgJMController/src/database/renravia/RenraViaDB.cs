@@ -315,7 +315,7 @@ namespace renraVia.org.JMController.database.renravia
         /// </summary>
         protected internal override ConnectionInfo showChangeDialog(ConnectionInfo config)
         {
-            ConnectionInfo disp = config.Clone(); ;
+            ConnectionInfo disp = config.Clone();
             this.openFileDialog1.Title = "Open RenraVia database";
             this.openFileDialog1.FileName = disp.Instance;
             this.openFileDialog1.CheckFileExists = false;
