@@ -691,7 +691,7 @@ namespace  renraVia.org.JMController.database
 
 
 		/// <summary>
-		/// Reads the counter row for the user; column 1 is passed as spam and column 2 as ham.
+		/// Reads the counter row for the user; column 1 is the good count and column 2 the bad one.
 		/// Throws if no row comes back.
 		/// </summary>
 		public  SQLCounter InitCounters(int userID)
@@ -706,10 +706,10 @@ namespace  renraVia.org.JMController.database
 					reader=sqlGetCounters.ExecuteReader(); 
 					if(reader.Read())
 					{
-						int spam=reader.GetInt32(1) ; 
-						int ham = reader.GetInt32(2) ; 
-						result=new SQLCounter(this,userID,"G","B",spam,ham);
-						Logger.log("SQL init counters : good:" + spam + " bad="+ham); 
+						int good=reader.GetInt32(1) ; 
+						int bad = reader.GetInt32(2) ; 
+						result=new SQLCounter(this,userID,"G","B",good,bad);
+						Logger.log("SQL init counters : good:" + good + " bad="+bad); 
 					}
 					reader.Close() ; 
 					if (result==null)
