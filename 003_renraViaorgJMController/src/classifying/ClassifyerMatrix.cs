@@ -82,10 +82,10 @@ namespace renraVia.org.JMController.classifying
 			else
 			{				
 				_tokensMap[cf]      = initCount+(int)oCount;	
-				int count = _tokensMap.IndexOfKey(cf);
+				int index = _tokensMap.IndexOfKey(cf);
 	            // The first stored instance is appended, not the new one, so the ordered list
 	            // shares objects with the map.
-	            classifyer key = (classifyer)_tokensMap.GetKey(count);
+	            classifyer key = (classifyer)_tokensMap.GetKey(index);
 				_listOrdered.Add(key);
 			}			
 		}

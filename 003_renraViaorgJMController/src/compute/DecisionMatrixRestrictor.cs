@@ -42,13 +42,13 @@ namespace renraVia.org.JMController.compute
                     if(!cl.IsCalculated)
                         _veltavo.org.util.Logger.log("MatrixRestrict15",new Exception("Token is not calculated! "+cl));
                     size--;
-                    int num = tokens[cl];
-                    if(num>maxDuplicate+1)
-                        num=maxDuplicate+1;
-                    while(num>0)
+                    int copies = tokens[cl];
+                    if(copies>maxDuplicate+1)
+                        copies=maxDuplicate+1;
+                    while(copies>0)
                     {
                         retVal.Add(cl);
-                        num--;
+                        copies--;
                     }
                 }
                 else if(cl.Type != TokenType.BNR)

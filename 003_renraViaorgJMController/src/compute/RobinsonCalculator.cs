@@ -11,7 +11,7 @@ namespace renraVia.org.JMController.compute
             double numVal = 0.0d;
             double x = 1.0d;
             double y = 1.0d;
-			double num = (double) values.Count;
+			double count = (double) values.Count;
 			IEnumerator listEnum =  values.GetEnumerator();
 			while (listEnum.MoveNext())
 			{
@@ -33,8 +33,8 @@ namespace renraVia.org.JMController.compute
 
             // Robinson's combined indicator, which scales the result to the 0..1 range. For a
             // single 0.8 this gives (0.8 - 0.2)/(0.8 + 0.2) = 0.6, and then 0.8.
-            double indicator = 1d - System.Math.Pow(x, (1d / num));
-			double indicator2 = 1d - System.Math.Pow(y, (1d / num));
+            double indicator = 1d - System.Math.Pow(x, (1d / count));
+			double indicator2 = 1d - System.Math.Pow(y, (1d / count));
 
 			double val = (indicator - indicator2) / (indicator + indicator2);
 
