@@ -119,8 +119,8 @@ namespace renraVia.org.JMController.database.renravia
             
             try
             {
-                long sdl = System.Environment.WorkingSet;
-                _veltavo.org.util.Logger.log("RenraViaDB : Working Set=" + sdl);
+                long workingSet = System.Environment.WorkingSet;
+                _veltavo.org.util.Logger.log("RenraViaDB : Working Set=" + workingSet);
                 // Perst opens an existing file or creates a new one, using a 48 MB page pool.
                 storage.Open(dbName, pagePoolSize);
                 this.dbRoot = ((Root)storage.Root);
@@ -364,11 +364,11 @@ namespace renraVia.org.JMController.database.renravia
                     return JCConnectionState.OK;
                 }
             }
-            catch (System.Exception fuck)
+            catch (System.Exception e)
             {
-                _veltavo.org.util.Logger.log("RenraViaDB init error!", fuck);
+                _veltavo.org.util.Logger.log("RenraViaDB init error!", e);
                 close();
-                throw fuck;
+                throw e;
             }
             
             // This is reached only when initDB returns false.
@@ -452,14 +452,14 @@ namespace renraVia.org.JMController.database.renravia
         /// </summary>
         private TokenCount getClassifyer(classifyer token)
         {
-            Perst.GenericIndex type = (Perst.GenericIndex)getIndex(token.Category);
+            Perst.GenericIndex index = (Perst.GenericIndex)getIndex(token.Category);
             if (this._hashed)
             {
-                return (TokenCount)type[token.GetHash64()];
+                return (TokenCount)index[token.GetHash64()];
             }
             else
             {
-                return (TokenCount)type[token.IdentifyerName];
+                return (TokenCount)index[token.IdentifyerName];
             }
         }
         /// <summary>
@@ -472,25 +472,25 @@ namespace renraVia.org.JMController.database.renravia
             TokenCount rec = null;
             try
             {
-                Perst.GenericIndex type = (Perst.GenericIndex)getIndex(token.Category);
+                Perst.GenericIndex index = (Perst.GenericIndex)getIndex(token.Category);
                 if (this._hashed)
                 {
-                    rec = (TokenCount)type[token.GetHash64()];
+                    rec = (TokenCount)index[token.GetHash64()];
                 }
                 else
                 {
-                    rec = (TokenCount)type[token.IdentifyerName];
+                    rec = (TokenCount)index[token.IdentifyerName];
                 }
                 if (rec == null)
                 {
                     rec = new TokenCount();
                     if (this._hashed)
                     {
-                        type[token.GetHash64()] = rec;
+                        index[token.GetHash64()] = rec;
                     }
                     else
                     {
-                        type[token.IdentifyerName] = rec;
+                        index[token.IdentifyerName] = rec;
                     }
                     
                     updatedRecords++;
@@ -589,9 +589,9 @@ namespace renraVia.org.JMController.database.renravia
                             rec.BadPLUS(numAppearence);
                         }
                     }
-                    catch (System.Exception fuck)
+                    catch (System.Exception e)
                     {
-                        _veltavo.org.util.Logger.log("Error : RenraViaDB - learn : toke = " + token.Name + " | " + token, fuck);
+                        _veltavo.org.util.Logger.log("Error : RenraViaDB - learn : toke = " + token.Name + " | " + token, e);
                     }
                 }
             }
@@ -650,9 +650,9 @@ namespace renraVia.org.JMController.database.renravia
                     System.IO.File.Copy(this._DBConfig.Instance, this.saveFileDialog1.FileName,true);
                 }
             }
-            catch (System.Exception fuck)
+            catch (System.Exception e)
             {
-                _veltavo.org.util.Logger.log("Copy Database ", fuck);
+                _veltavo.org.util.Logger.log("Copy Database ", e);
             }
             this.openDB(this._DBConfig);
         }
@@ -677,9 +677,9 @@ namespace renraVia.org.JMController.database.renravia
                     System.IO.File.Copy(this.openFileDialog1.FileName,this._DBConfig.Instance,true);
                 }
             }
-            catch (System.Exception fuck)
+            catch (System.Exception e)
             {
-                _veltavo.org.util.Logger.log("Copy Database ", fuck);
+                _veltavo.org.util.Logger.log("Copy Database ", e);
             }
             this.openDB(this._DBConfig);
         }
