@@ -583,15 +583,15 @@ namespace renraVia.org.JMController
 					if (qu.Count > count)
 					{
 						System.Text.StringBuilder value = (System.Text.StringBuilder)qu.Dequeue();
-						BNRToken anx = new BNRToken((TokenLevel)n, value.ToString(), messagePart.BODY);
-						classifyers.Add(anx);
-						result.Add(anx);
+						BNRToken bnrToken = new BNRToken((TokenLevel)n, value.ToString(), messagePart.BODY);
+						classifyers.Add(bnrToken);
+						result.Add(bnrToken);
 						try
 						{
 							// The finished pattern began count tokens back, so that token is
 							// linked to it.
-							classifyer tmpCL =  (classifyer) allTokens[i-count];
-							tmpCL.BNR = anx;
+							classifyer startToken =  (classifyer) allTokens[i-count];
+							startToken.BNR = bnrToken;
 						}
 						catch (System.Exception e)
 						{
@@ -625,18 +625,18 @@ namespace renraVia.org.JMController
 					for (int count2 = allTokens.Count, i = 0; i < count2 - count; i++)
 					{
 						classifyer actoken = (classifyer)allTokens[i];
-						BNRToken ans = actoken.BNR;
+						BNRToken bnrToken = actoken.BNR;
 						// A pattern is used only if it was seen in more than 4 messages and its
 						// probability lies more than .25 from 0.5. Tokens in its window that
 						// differ from it by more than .33 are then marked as dubbed.
-						if (ans != null && actoken.BNR.AppearesInMessages > 4)
+						if (bnrToken != null && actoken.BNR.AppearesInMessages > 4)
 						{
-							if ((System.Math.Abs(0.5 - ans.Probability) > maxDist))
+							if ((System.Math.Abs(0.5 - bnrToken.Probability) > maxDist))
 							{
 								for (int j2 = 0; j2 < count; j2++)
 								{
 									classifyer synToken = (classifyer)allTokens[i + j2];
-									if (System.Math.Abs(ans.Probability - synToken.Probability) > accuracy)
+									if (System.Math.Abs(bnrToken.Probability - synToken.Probability) > accuracy)
 									{
 										synToken.BNRDubbed = true;
 									}
