@@ -95,7 +95,7 @@ namespace renraVia.org.JMController.database
 			// A config without a type opens the fallback RenraVia database and records that type,
 			// so the string saved after the open finds the same database at the next start.
 			if(config.Type == null)
-				config.Type = "RENRAVIA";
+				config.Type = renravia.RenraViaDB.TYPENAME;
 			ConfigInfo = config;
 			_state = JCConnectionState.Closed;
 
@@ -306,7 +306,7 @@ namespace renraVia.org.JMController.database
         {
             switch (dbType)
             {
-                case "RENRAVIA":
+                case renravia.RenraViaDB.TYPENAME:
                     return new renraVia.org.JMController.database.renravia.RenraViaDB();
                 case "MICROSOFT SQL SERVER":
                     return new SQLDatabase(Properties[SQLDatabase.MSSQL_create_file]);
