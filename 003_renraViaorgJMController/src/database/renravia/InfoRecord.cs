@@ -1,3 +1,0 @@
-namespace renraVia.org.JMController.database.renravia
-{
-}
