@@ -306,8 +306,7 @@ namespace renraVia.org.JMController.database
             // normalizing the result (its userless to have tokens which count 1.5E-23)
             probability = roundToDatabasePrecision(probability);
 
-            ClassifyerProbability x = new ClassifyerProbability(probability,rec);
-            token.Calculation = x;
+            token.Calculation = new ClassifyerProbability(probability,rec);
             return token;
         }
 
