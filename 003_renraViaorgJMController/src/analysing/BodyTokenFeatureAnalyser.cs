@@ -56,7 +56,7 @@ namespace renraVia.org.JMController.analysing
 							// idx runs from 1 to 5. With the default PROB85 of 0.85 this gives
 							// 0.87 up to 0.95; the feature name carries the raw change count, 5 to
 							// 9.
-							Double probab = _state.PROB85 + ((double) idx) * 0.02;
+							Double probab = _state.PROB85 + idx * 0.02;
 							featuresFound.Add(new spamFeature("tf(RANDOMTEXT_" + (idx + 4) + ")", part, probab));
 						}
 						else if (changesAlphaNumeric > 9)
