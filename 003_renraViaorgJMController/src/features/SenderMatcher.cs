@@ -44,16 +44,16 @@ namespace renraVia.org.JMController.features
 				String theDOMAIN = null;
 				
 				// The domain is set only when the address holds exactly one '@'.
-				String[] temp = theAdress.Split(new Char[]{'@'});
+				String[] parts = theAdress.Split(new Char[]{'@'});
 				
-				if (temp.Length > 0)
+				if (parts.Length > 0)
 				{
-					theUSER = temp[0];
+					theUSER = parts[0];
 				}
 				
-				if (temp.Length == 2)
+				if (parts.Length == 2)
 				{
-					theDOMAIN = temp[1];
+					theDOMAIN = parts[1];
 				}
 				
 				// The domain condition is also tried against the Received, Return-Path and
