@@ -299,7 +299,7 @@ namespace _veltavo.org.messaging.Providers.Outlook {
                     if (startFolder == null) {
                         Outlook.MAPIFolder startMAPIFolder = null;
                         try {
-                            startMAPIFolder = (Outlook.MAPIFolder)_session.Folders[pathItems[0]];
+                            startMAPIFolder = _session.Folders[pathItems[0]];
                             if (startMAPIFolder == null)
                                 return null;
                             startFolder = (OutlookFolder)toFolder(startMAPIFolder);
@@ -310,14 +310,14 @@ namespace _veltavo.org.messaging.Providers.Outlook {
                     }
                     if (pathItems.Length > 1) {
                         for (int i = 1; i < pathItems.Length; i++) {
-                            string nextElement = (string)pathItems[i];
+                            string nextElement = pathItems[i];
                             OutlookFolder folder = null;
                             try {
                                 folder = (OutlookFolder)startFolder[nextElement];
                                 // A child missing from the wrapper's own list is fetched from MAPI
                                 // and added to the parent wrapper for later lookups.
                                 if (folder == null) {
-                                    Outlook.MAPIFolder folderMAPI = (Outlook.MAPIFolder)startFolder.getMAPIFolder().Folders[nextElement];
+                                    Outlook.MAPIFolder folderMAPI = startFolder.getMAPIFolder().Folders[nextElement];
                                     if (folderMAPI != null) {
                                         folder = (OutlookFolder)toFolder(folderMAPI);
                                         startFolder.addFolder(folder);
