@@ -125,7 +125,7 @@ namespace _veltavo.org.messaging.Providers.Outlook {
 
 		private OutlookExplorer _outlookExplorer;
 
-	    private System.Windows.Forms.Control _tmo;
+	    private System.Windows.Forms.Control _optionsPage;
         LoopWorker _worker = new LoopWorker("Outlook Session Worker");
 
 
@@ -268,9 +268,9 @@ namespace _veltavo.org.messaging.Providers.Outlook {
                 if (fd != null)
                     return fd;
                     try {
-                        OutlookFolder _folder = new OutlookFolder(folder, DBselectFolderInfo(OutlookFolder.getFullFolderPath(folder)));
-                        _folderCach.Add(OutlookFolder.getFullFolderPath(folder), _folder);
-                        return _folder;
+                        OutlookFolder outlookFolder = new OutlookFolder(folder, DBselectFolderInfo(OutlookFolder.getFullFolderPath(folder)));
+                        _folderCach.Add(OutlookFolder.getFullFolderPath(folder), outlookFolder);
+                        return outlookFolder;
                     } catch (Exception e) {
                         log("OutlookFolder Open Error:" + folder.Name, e);
                     }
@@ -349,7 +349,7 @@ namespace _veltavo.org.messaging.Providers.Outlook {
         }
 
         private void OptionsPagesAdd(Outlook.PropertyPages Pages) {
-			Pages.Add(this._tmo, "renraVia");
+			Pages.Add(this._optionsPage, "renraVia");
 		}
 			
         /// <summary>
@@ -458,7 +458,7 @@ namespace _veltavo.org.messaging.Providers.Outlook {
                Microsoft.Office.Interop.Outlook.PropertyPages Pages
             ,Microsoft.Office.Interop.Outlook.MAPIFolder Folder
         ) {
-            Pages.Add(this._tmo, "RenraVia");
+            Pages.Add(this._optionsPage, "RenraVia");
         }
         #endregion
         /// <summary>
@@ -516,8 +516,7 @@ namespace _veltavo.org.messaging.Providers.Outlook {
         }
 
 		public override IList getProfileFolders() {
-			ArrayList folderList = null;
-			folderList = new ArrayList();
+			ArrayList folderList = new ArrayList();
 			foreach (Outlook.MAPIFolder aFolder in _session.Folders) {
 				Folder folder = toFolder(aFolder);
 				if (folder != null) folderList.Add(folder);
