@@ -120,13 +120,13 @@ namespace _veltavo.org.messaging.Providers.Outlook
 			DateTime MinDate = LastMessagesScan;
 
 
-			string timeformat="f";
+			string filterTimeFormat="f";
 			// One minute is subtracted in the filter because format "f" drops seconds; for a last
 			// scan at 10:05:40 the filter reads from 10:04, and the strict > MinDate check below
 			// removes items already seen.
-			TimeSpan timeSpan = new TimeSpan(0, 0, 1, 0,0);
-			string timeformat2="yyyy-MM-dd HH:mm:ss.ffff";
-			MailItem msg1 ;
+			TimeSpan oneMinute = new TimeSpan(0, 0, 1, 0,0);
+			string logTimeFormat="yyyy-MM-dd HH:mm:ss.ffff";
+			MailItem mailItem ;
 			bool isInboxFolder = false;
 			if (FullName.Equals(@"\\Jane Doe\Inbox"))
 			{
@@ -134,21 +134,21 @@ namespace _veltavo.org.messaging.Providers.Outlook
 				// An empty inbox, or a first or last item that is not mail, is not logged here.
 				if (_folder.Items.GetFirst() is MailItem && _folder.Items.GetLast() is MailItem)
 				{
-					msg1 = (MailItem)_folder.Items.GetFirst();
-					 String subject = msg1.Subject;
-					DateTime rectime = msg1.ReceivedTime;
-					DateTime creation = msg1.CreationTime;
-				    msg1  = (MailItem)_folder.Items.GetLast();
-				    subject = msg1.Subject;
-				    rectime = msg1.ReceivedTime;
-				    creation = msg1.CreationTime;
+					mailItem = (MailItem)_folder.Items.GetFirst();
+					 String subject = mailItem.Subject;
+					DateTime rectime = mailItem.ReceivedTime;
+					DateTime creation = mailItem.CreationTime;
+				    mailItem  = (MailItem)_folder.Items.GetLast();
+				    subject = mailItem.Subject;
+				    rectime = mailItem.ReceivedTime;
+				    creation = mailItem.CreationTime;
 					string desc = _folder.Description;
 
-	            logInbox.logText("Last Item " + subject + " " + rectime.ToString(timeformat2) + " created=" + creation.ToString(timeformat2));
+	            logInbox.logText("Last Item " + subject + " " + rectime.ToString(logTimeFormat) + " created=" + creation.ToString(logTimeFormat));
 				}
 			}
 
-            string filter = "[CreationTime] >= \"" + MinDate.Subtract(timeSpan).ToString(timeformat) + "\" " ;
+            string filter = "[CreationTime] >= \"" + MinDate.Subtract(oneMinute).ToString(filterTimeFormat) + "\" " ;
 			if (isInboxFolder)
           logInbox.logText("Filter=" + filter);
         
@@ -185,7 +185,7 @@ namespace _veltavo.org.messaging.Providers.Outlook
 					{
                         MailItem omi = (MailItem)item;
 						if (isInboxFolder)
-							logInbox.logText("Scan Item " +omi.Subject +" "+omi.ReceivedTime.ToString(timeformat2)+" created="+omi.CreationTime.ToString(timeformat2));
+							logInbox.logText("Scan Item " +omi.Subject +" "+omi.ReceivedTime.ToString(logTimeFormat)+" created="+omi.CreationTime.ToString(logTimeFormat));
 						
 						
 						if (omi.RemoteStatus != OlRemoteStatus.olMarkedForDelete)
