@@ -223,20 +223,20 @@ namespace _veltavo.org.messaging.Providers.Outlook
         {
             try
             {
-                foreach (IList lister in _activationTable.Values)
+                foreach (IList buttonList in _activationTable.Values)
                 {
-                    foreach (CommandBarButton button in lister)
+                    foreach (CommandBarButton button in buttonList)
                     {
                         button.Enabled = false;
                     }
                 }
 
-                foreach (string _pathfolder in _activationTable.Keys)
+                foreach (string folderList in _activationTable.Keys)
                 {
-                    if (_settings.isFolderInList(OutlookFolder.getFullFolderPath(folder), _pathfolder))
+                    if (_settings.isFolderInList(OutlookFolder.getFullFolderPath(folder), folderList))
                     {
 
-                        foreach (CommandBarButton button in getActivationButtons(_pathfolder))
+                        foreach (CommandBarButton button in getActivationButtons(folderList))
                         {
                             button.Enabled = true;
                         }
