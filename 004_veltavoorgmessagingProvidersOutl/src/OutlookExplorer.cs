@@ -211,8 +211,7 @@ namespace _veltavo.org.messaging.Providers.Outlook
 
         public void activateActiveButtons()
         {
-            MAPIFolder folder = _explorer.CurrentFolder;
-            activateActiveButtons(folder);
+            activateActiveButtons(_explorer.CurrentFolder);
         }
 
         /// <summary>
