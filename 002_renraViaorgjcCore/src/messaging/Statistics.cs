@@ -348,8 +348,8 @@ namespace renraVia.org.jcCore.messaging
             try
             {
                  Logger.log("loading settings");
-                fileStream = new System.IO.FileStream(((StringDictionary)jcFactory.ApplicationData)["STATTINF"], System.IO.FileMode.Open);
-                BinaryReader br = new BinaryReader((Stream)fileStream);
+                fileStream = new System.IO.FileStream(jcFactory.ApplicationData["STATTINF"], System.IO.FileMode.Open);
+                BinaryReader br = new BinaryReader(fileStream);
                 Version loadVersion = new Version(br.ReadString());
                 if (loadVersion != VERSION)
                 {
@@ -463,8 +463,8 @@ namespace renraVia.org.jcCore.messaging
         {
             Logger.log("save Statisticts ");
             storeDatabaseStatistsic();
-            FileStream fileStream = new System.IO.FileStream(((StringDictionary)jcFactory.ApplicationData)["STATTINF"], System.IO.FileMode.Create);
-            BinaryWriter bw = new BinaryWriter((Stream)fileStream);
+            FileStream fileStream = new System.IO.FileStream(jcFactory.ApplicationData["STATTINF"], System.IO.FileMode.Create);
+            BinaryWriter bw = new BinaryWriter(fileStream);
             bw.Write(VERSION.ToString());
             bw.Write(_created.Ticks);
             bw.Write(_dataTable.Count);
